@@ -1,0 +1,2 @@
+using System.Windows.Controls;
+using System.Text;
