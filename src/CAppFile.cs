@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using OBDATEC.Info;
+using FileIET = OBDATEC.Info.FileIET;
 
 namespace OBDATEC
 {

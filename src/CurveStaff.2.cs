@@ -8,7 +8,6 @@ using OBDATEC.Info;
 using System.Windows.Media.Imaging;
 using System.Windows.Media.Effects;
 using OBDATEC.Draw;
-using IXREMEX_ControlLibrary;
 using System.Drawing;
 
 namespace OBDATEC

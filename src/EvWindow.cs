@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using Microsoft.Windows.Shell;
+using System.Windows.Shell;
 
 namespace OBDATEC
 {

@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Printing;
-using ShareClass;
-using MyControlLibrary;
 using Xceed.Wpf.Toolkit;
 
 namespace OBDATEC

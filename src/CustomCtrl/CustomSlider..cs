@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using OBDATEC.Draw;
-using OBDATEC.Renderers;
 
 namespace OBDATEC.CustomCtrl
 {

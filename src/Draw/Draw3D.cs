@@ -7,7 +7,6 @@ using System.Windows.Shapes;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Threading;
-using Xceed.Wpf.Toolkit.PropertyGrid.Attributes;
 using OBDATEC.Draw3D;
 using System.Windows.Documents.Serialization;
 

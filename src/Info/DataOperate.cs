@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 
 
-using Xceed.Wpf.AvalonDock;
 
 namespace OBDATEC.Info
 {
