@@ -25,13 +25,20 @@ namespace OBDATEC
     public class AnalyseSaveRecord
     {
         /// <summary>
+        /// 记录文件：程序所在目录下的Record.xml
+        /// </summary>
+        static private string RecordFile
+        {
+            get { return Path.Combine(App.appfilePath, "Record.xml"); }
+        }
+        /// <summary>
         /// 自动保存分析记录
         /// </summary>
         static private void AutoSave(Record record)
         {
             // The file is read and rewritten whole on every save. An empty appfilePath leaves the
             // path relative to the working directory.
-            string recordFile = App.appfilePath + "./Record.xml";
+            string recordFile = RecordFile;
             List<Record> records = new List<Record>();
             // The new record goes first and the stored ones follow, so the file lists the newest
             // first.
@@ -68,7 +75,7 @@ namespace OBDATEC
         /// <param name="records">记录集合</param>
         static public void SaveRecord(List<Record> records)
         {
-            string recordFile =App.appfilePath+ "\\Record.xml";
+            string recordFile = RecordFile;
             List<Record> list = new List<Record>();
             // Copies the batch so the caller's list is untouched; the batch precedes the older
             // entries.

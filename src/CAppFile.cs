@@ -428,20 +428,20 @@ namespace OBDATEC
                         iPos += 4;
                         chanPara.Duration = BitConverter.ToInt32(buffer, iPos);
                         iPos += 4;
-                        FileIET.Channel channel = new FileIET.Channel();
                         chanPara.Channel.Clear();
                         for (int i = 0; i < chanPara.Channels; i++)
                         {
+                            FileIET.Channel channel = new FileIET.Channel();
                             channel.SensorMark = Encoding.GetEncoding("gb2312").GetString(buffer, iPos, 1)
                                 .Replace('\0', ' ').Trim();
                             iPos += 1;
                             iValue = ShareElement.memcpy(buffer, iPos, 1);
-                            channel.SensorType = BitConverter.ToInt32(strBuffer, 0);
+                            channel.SensorType = BitConverter.ToInt32(iValue, 0);
                             iPos += 1;
-                            channel.SensorType = BitConverter.ToInt32(buffer, iPos);
+                            channel.Sensitivity = BitConverter.ToSingle(buffer, iPos);
                             iPos += 4;
                             iValue = ShareElement.memcpy(buffer, iPos, 1);
-                            channel.Integral = BitConverter.ToInt32(strBuffer, 0);
+                            channel.Integral = BitConverter.ToInt32(iValue, 0);
                             iPos += 1;
                             iPos += 64;
                             chanPara.Channel.Add(channel);
@@ -1345,23 +1345,23 @@ namespace OBDATEC
 
         public void ModifyGroutingLevel(int line, int point, int level)
         {
-            if (App.AppFile.Direction == 0)
+            if (Direction == 0)
             {
-                for (int i = 0; i < App.AppFile.projectInfo.Points; i++)
+                for (int i = 0; i < projectInfo.Points; i++)
                 {
-                    if (App.AppFile.operate[line, i] != null)
+                    if (operate[line, i] != null)
                     {
-                        App.AppFile.operate[line, i].GroutingLevel = level;
+                        operate[line, i].GroutingLevel = level;
                     }
                 }
             }
-            if (App.AppFile.Direction == 1)
+            if (Direction == 1)
             {
-                for (int i = 0; i < App.AppFile.projectInfo.Lines; i++)
+                for (int i = 0; i < projectInfo.Lines; i++)
                 {
-                    if (App.AppFile.operate[i, point] != null)
+                    if (operate[i, point] != null)
                     {
-                        App.AppFile.operate[i, point].GroutingLevel = level;
+                        operate[i, point].GroutingLevel = level;
                     }
                 }
             }

@@ -17,7 +17,8 @@ namespace OBDATEC
     {
         BaseProName,                    //工程名称
         BaseFileName,                   //文件名
-        BaseTeseDate                   //检测日期
+        BaseTeseDate,                   //检测日期
+        BaseNon                         //不排序
     }
 
     public enum Apply
@@ -40,7 +41,11 @@ namespace OBDATEC
     {
         Thickness,                     //厚度校正
         Quality,             //质量控制
-        Combination  //综合
+        Combination,  //综合
+        Grouting = Thickness,           //灌浆质量检测
+        Channel = Thickness,
+        GF = Thickness,
+        SuspiciousPointAnalyView = Thickness
     }
 
     public enum SampleMetadataOptions

@@ -120,9 +120,8 @@ namespace OBDATEC {
                 }
             }
             if (bFound) {
-                // WaveThin is saved but not read back here, so it keeps its in-memory value after
-                // a read.
                 Tools.XmlHelper.GetElementValue(root, "WaveClr", out _waveClr);
+                Tools.XmlHelper.GetElementValue(root, "WaveThin", out _waveThin);
                 Tools.XmlHelper.GetElementValue(root, "MidLineClr", out _midLineClr);
                 Tools.XmlHelper.GetElementValue(root, "MidLineThin", out _midLineThin);
                 Tools.XmlHelper.GetElementValue(root, "Decimal", out _decimal);

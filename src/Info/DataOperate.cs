@@ -316,20 +316,20 @@ namespace OBDATEC.Info
         /// </summary>
         public bool SetLowPass(int index, int lowPass)
         {
-            if (datas[CurIndex].WaveData != null)
+            if (datas[index].WaveData != null)
             {
                 if (lowPass < 0 || lowPass > 100000)
                 {
                     return false;
                 }
-                datas[CurIndex].LowPass = lowPass;               
+                datas[index].LowPass = lowPass;               
             }
             FilterAmend(index,true);
            
             Fn_IndexEnlarge(index);
           
             
-            GetShowData(CurIndex);
+            GetShowData(index);
             
            bOprate = true;
             return true;
