@@ -330,6 +330,7 @@ namespace OBDATEC
             oldChannelDiameter = App.AppFile.analyResult.ChannelDiameter;
             oldLevel = App.AppFile.analyResult.GroutingLevel;
             oldDisplayMaxthickness = App.AppFile.analyResult.DisplayMaxthickness;
+            Draw2D3D.txtLineMaxThickness.Text = App.AppFile.analyResult.DisplayMaxthickness.ToString();
             WaveDataSet();
             this.MainView();
             SetResult();
@@ -448,6 +449,8 @@ namespace OBDATEC
                 }
                 drawWave[i].IsReDraw = true;
             }
+            // 剖面显示各点所选锤击的厚度
+            UpdateReslut();
             ChangeIndexWave();
         }
 
@@ -612,7 +615,7 @@ namespace OBDATEC
             wave.SetStringMark(indexString);
 
 
-            // The handler is added again on every call to SetWaveView for the same control.
+            wave.ChangeWaveIndex -= OnChangeIndex;
             wave.ChangeWaveIndex += new ChangeIndex(OnChangeIndex);
 
             bool bMark = (index == App.AppFile.operate[line, point].CurIndex ? true : false);
@@ -648,7 +651,7 @@ namespace OBDATEC
             int line = App.AppFile.LastLine;
             int point = App.AppFile.LastPoint;
             wave.CurIndex = index;
-            // As in SetWaveView, the index-change handler is added again on every call.
+            wave.ChangeWaveIndex -= OnChangeIndex;
             wave.ChangeWaveIndex += new ChangeIndex(OnChangeIndex);
             wave.Speed = App.AppFile.operate[line, point].datas[index].Speed;
             wave.SpectrumValue = App.AppFile.operate[line, point].datas[index].SpectrumExpend;
@@ -819,6 +822,36 @@ namespace OBDATEC
 
         public event ChangeLine ChangeLine;
         public event ChangeIndexWave ChangeIndexWave;
+
+        /// <summary>
+        /// 选择测点：设为当前点，取其选中的锤击，重读分析结果并刷新波形、频谱、剖面和模型。
+        /// bReload 为 false 时，再次选择当前点不重读。
+        /// </summary>
+        public void ChangeChecks(int line, int point, bool bReload)
+        {
+            if (!bReload && App.AppFile.LastLine == line && App.AppFile.LastPoint == point)
+            {
+                return;
+            }
+            App.AppFile.LastLine = line;
+            App.AppFile.LastPoint = point;
+            // 剖面跟随所选点所在的线，SetResult 重设 LinesCombo 时不会再把点改回去
+            App.AppFile.ShowLine = App.AppFile.Direction == 0 ? line : point;
+            App.AppFile.CurIndexWave = App.AppFile.operate[line, point].CurIndex;
+            (Application.Current.MainWindow as MainWindow).myMainView.SetHandle();
+        }
+
+        /// <summary>
+        /// 前一条(next 为 false)或后一条测线
+        /// </summary>
+        public void SetChangeLine(bool next)
+        {
+            int index = LinesCombo.SelectedIndex + (next ? 1 : -1);
+            if (index >= 0 && index < LinesCombo.Items.Count)
+            {
+                LinesCombo.SelectedIndex = index;
+            }
+        }
 
         /// <summary>
         /// Deep-copies every sample array element by element, so later changes to the source do not

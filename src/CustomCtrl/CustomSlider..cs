@@ -99,7 +99,7 @@ namespace OBDATEC.CustomCtrl
                 {
                     window.SetHighPass(iPass);
                 }
-                else if (PressType == 1 && iPass > App.AnalyApp.analyResult.HighPass && iPass <= fMaxPass)   //低切
+                else if (PressType == 1 && iPass > App.AppFile.analyResult.HighPass && iPass <= fMaxPass)   //低切
                 {
                     window.SetLowPass(iPass);
                 }

@@ -765,28 +765,5 @@ namespace OBDATEC.Draw
                 DataSep[i] = DicVy[i];
             }
         }
-
-        /// <summary>
-        /// For the DES software type, this adds decimal places when one eighth of the legend range
-        /// starts with more than two zeros after the point. For example, 0.000123 has 3 zeros,
-        /// which gives 4 digits. Otherwise it returns 3.
-        /// </summary>
-        public int GetStringFormat()
-        {
-            int NumLength = 3;
-            if (App.FileProject.softType == AppConfigInfo.SoftwareType.DES)
-            {
-                string Length = ((fMax - fMin) / 8).ToString();
-                int index = Length.IndexOf('.') > 0 ? Length.IndexOf('.') : 0;
-                int front = index > 0 ? Convert.ToInt32(Length.Substring(0, index)) : 0;
-                if(index>0 && front==0)
-                {
-                    string back = Length.Substring(index+1);
-                    int zeroNum = back.Length - back.TrimStart(new char[] { '0' }).Length;
-                    NumLength = zeroNum > 2 ? zeroNum + 1 : NumLength;
-                }
-            }
-            return NumLength;
-        }
     }
 }

@@ -857,7 +857,7 @@ namespace OBDATEC.Draw
             return sf;
         }
         /// <summary>
-        /// Fills the areas between the curve and the plot's horizontal centre line. Advancedfill
+        /// Fills the areas between the curve and the plot's horizontal centre line. Forwardfill
         /// fills runs above the centre line, Backfill fills runs below it, and TwoWayfill fills
         /// both.
         /// </summary>
@@ -870,7 +870,7 @@ namespace OBDATEC.Draw
                 int start = -1;
                 int end = -1;
                 System.Drawing.SolidBrush fillBrush = new System.Drawing.SolidBrush(System.Drawing.Color.DeepSkyBlue);
-                if (_EfillMode == FillMode.Advancedfill || _EfillMode == FillMode.TwoWayfill)
+                if (_EfillMode == FillMode.Forwardfill || _EfillMode == FillMode.TwoWayfill)
                 {
                     //查找所有的填充区间
                     for (int i = 0; i < pointFs.Count; i++)

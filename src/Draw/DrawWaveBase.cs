@@ -1212,7 +1212,7 @@ namespace OBDATEC.Draw
                 int index1 = -1, index2 = -1, i, j;
                 var FillBrush = new SolidBrush(System.Drawing.Color.DeepSkyBlue);
 
-                if (_EfillMode == FillMode.Frontfill || _EfillMode == FillMode.TwoWayfill)
+                if (_EfillMode == FillMode.Forwardfill || _EfillMode == FillMode.TwoWayfill)
                 {
                     for (i = 0; i < pointFs.Count; i++)
                     {
