@@ -23,6 +23,20 @@ namespace OBDATEC
             // Two-way with PropertyChanged, so the point number reaches analyResult on every
             // keystroke, not only when focus leaves.
             SetTextBinding(crackNo, TextBox.TextProperty, App.AnalyApp.analyResult, "CheckNo");
+            // The other fields follow the file GridStaff opens into App.AnalyApp (same objects,
+            // refilled by each OpenFile).
+            SetTextBinding2(structureNo, TextBox.TextProperty, App.AnalyApp.analyResult, "StructureNo");
+            SetTextBinding2(checkRangeNo, TextBox.TextProperty, App.AnalyApp.analyResult, "CheckRangeNo");
+            SetTextBinding2(SampleParaThickness, TextBox.TextProperty, App.AnalyApp.analyResult, "SampleParaThickness");
+            SetTextBinding2(Speed, TextBox.TextProperty, App.AnalyApp.analyResult, "Speed");
+            SetTextBinding2(checkBase, ComboBox.SelectedIndexProperty, App.AnalyApp.analyResult, "CheckBase");
+            SetTextBinding2(equepment, ComboBox.SelectedIndexProperty, App.AnalyApp.analyResult, "InstrumentType");
+            SetTextBinding2(Level, ComboBox.SelectedIndexProperty, App.AnalyApp.analyResult, "GroutingLevel");
+            SetTextBinding2(X, TextBox.TextProperty, App.AnalyApp.projectInfo, "Lines");
+            SetTextBinding2(XStep, TextBox.TextProperty, App.AnalyApp.projectInfo, "LineDis");
+            SetTextBinding2(Y, TextBox.TextProperty, App.AnalyApp.projectInfo, "Points");
+            SetTextBinding2(YStep, TextBox.TextProperty, App.AnalyApp.projectInfo, "PointDis");
+            SetTextBinding2(testResult, TextBox.TextProperty, App.AnalyApp, "SuspiciousResult");
             // Combination tools measure a surface layer, so the thickness label changes while the
             // bound field stays the same.
             txtThickness.Content = App.FileProject.softType == SoftType.Combination ? "表层厚度(mm)" : "测区厚度(mm)";

@@ -29,6 +29,10 @@ namespace OBDATEC
         /// </summary>
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
+            // The one curve item ("X-Y曲线") is the wave pen the drawing reads from
+            // App.FileProject.DisplaySet: it starts from there and OK writes it back.
+            App.DisplaySetting.CurveStyleItems[0].clrValue = App.FileProject.DisplaySet.WaveClr;
+            App.DisplaySetting.CurveStyleItems[0].lineWidthIndex = App.FileProject.DisplaySet.WaveThin;
             _ItemsCount = App.DisplaySetting.CurveStyleItemCount;
             _curveStyleItemsBk = new CurveStyleItem[_ItemsCount];
 
@@ -54,6 +58,8 @@ namespace OBDATEC
 
         private void OnOKClick(object sender, RoutedEventArgs e)
         {
+            App.FileProject.DisplaySet.WaveClr = App.DisplaySetting.CurveStyleItems[0].clrValue;
+            App.FileProject.DisplaySet.WaveThin = App.DisplaySetting.CurveStyleItems[0].lineWidthIndex;
             DialogResult = true;
             e.Handled = true;
 

@@ -33,10 +33,21 @@ namespace OBDATEC
                             App.AppFile.analyResult,
                             "BuildDay");
 
+            SetTextBinding2(txtProName, TextBox.TextProperty, App.AppFile.analyResult, "StrProName");
+            SetTextBinding2(txtItemName, TextBox.TextProperty, App.AppFile.analyResult, "ItemName");
+            SetTextBinding2(txtBuilder, TextBox.TextProperty, App.AppFile.analyResult, "Builder");
+            SetTextBinding2(txtCheckCompany, TextBox.TextProperty, App.AppFile.analyResult, "CheckCompany");
+
             CheckBase.ItemsSource = App.FileProject.CheckBase;
             Equepment.ItemsSource = App.FileProject.Equepment;
             Level.ItemsSource = App.FileProject.Level;
-            testResult.Text = App.AppFile.SuspiciousResult;
+            SetTextBinding2(CheckBase, ComboBox.SelectedIndexProperty, App.AppFile.analyResult, "CheckBase");
+            SetTextBinding2(Equepment, ComboBox.SelectedIndexProperty, App.AppFile.analyResult, "InstrumentType");
+            // GetAnalyResult refreshes GroutingLevel and Compactness for the current point, so the
+            // level SaveProInfo passes on is the one shown.
+            SetTextBinding2(Level, ComboBox.SelectedIndexProperty, App.AppFile.analyResult, "GroutingLevel");
+            SetTextBinding2(txtCompactness, TextBox.TextProperty, App.AppFile.analyResult, "Compactness");
+            SetTextBinding2(testResult, TextBox.TextProperty, App.AppFile, "SuspiciousResult");
             // Only the label changes here; the value still goes to SampleParaThickness in both
             // modes.
             txtThickness.Content = (App.FileProject.softType == SoftType.Combination) ? "表层厚度(mm)" : "测区厚度(mm)";
@@ -122,6 +133,13 @@ namespace OBDATEC
             ChannelLength.Text = App.AppFile.analyResult.ChannelLength.ToString();
             ChannelDepth.Text = App.AppFile.analyResult.ChannelDepth.ToString();
             ChannelDiameter.Text = App.AppFile.analyResult.ChannelDiameter.ToString();
+            Speed.Text = App.AppFile.analyResult.Speed.ToString();
+            FMin.Text = App.AppFile.analyResult.HighPass.ToString();
+            FMax.Text = App.AppFile.analyResult.LowPass.ToString();
+            X.Text = App.AppFile.projectInfo.Lines.ToString();
+            XStep.Text = App.AppFile.projectInfo.LineDis.ToString();
+            Y.Text = App.AppFile.projectInfo.Points.ToString();
+            YStep.Text = App.AppFile.projectInfo.PointDis.ToString();
         }
 
         public void SaveProInfo()
@@ -633,7 +651,7 @@ namespace OBDATEC
         private void OnSpeedInfo(object sender, SelectionChangedEventArgs e)
         {
             int index = myColorComBox.SelectedIndex;
-            if (index <= 0 || index >= App.FileProject.speedFiles.Count)
+            if (index < 0 || index >= App.FileProject.speedFiles.Count)
             {
                 return;
             }

@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Input;
 using System.Windows.Markup;
 
 [assembly: XmlnsDefinition("http://schemas.xceed.com/wpf/xaml/toolkit", "Xceed.Wpf.Toolkit")]
@@ -84,6 +85,22 @@ namespace Xceed.Wpf.Toolkit
         protected override void OnTextChanged(TextChangedEventArgs e)
         {
             base.OnTextChanged(e);
+            // Text set from code (a binding) takes effect at once; typed text when focus leaves,
+            // so a half-typed date does not reach Value.
+            if (!IsKeyboardFocusWithin)
+            {
+                UpdateValueFromText();
+            }
+        }
+
+        protected override void OnLostKeyboardFocus(KeyboardFocusChangedEventArgs e)
+        {
+            base.OnLostKeyboardFocus(e);
+            UpdateValueFromText();
+        }
+
+        private void UpdateValueFromText()
+        {
             if (updating)
             {
                 return;
