@@ -259,6 +259,7 @@ namespace OBDATEC.WordOffice
             }
             builder = null;
             doc = null;
+            AnalyseSaveRecord.SaveRecord(App.FileProject.Equepment[App.AppFile.analyResult.InstrumentType], App.ExportApp.analyResult.StrProName, App.ExportApp.analyResult.ItemName, App.FileProject.OpenFile, fileName, 1);
             return ret;
         }
         private List<Section> ExportCurInfo()
@@ -391,7 +392,7 @@ namespace OBDATEC.WordOffice
                             // When only the second graph is checked it lands in slot 0, so its
                             // title is the chromatogram title rather than the structure diagram
                             // title.
-                            graphString = App.FileProject.softType == SoftType.Quality ? "孔道色谱图":"厚度分布图";
+                            graphString = App.FileProject.softType == SoftType.Grouting ? "孔道色谱图":"厚度分布图";
                         }
                         Paragraph titleG = new Paragraph(doc);
                         SetParaFormat(titleG);
@@ -419,7 +420,7 @@ namespace OBDATEC.WordOffice
                         {
                             Paragraph titleG = new Paragraph(doc);
                             SetParaFormat(titleG);
-                            var graphString = App.FileProject.softType == SoftType.Quality ? "孔道色谱图" : "厚度分布图";
+                            var graphString = App.FileProject.softType == SoftType.Grouting ? "孔道色谱图" : "厚度分布图";
                             AddRunToParagraph(titleG, graphString, "宋体", 12, false, false);
                             cell.ChildNodes.Add(titleG);
 
@@ -456,7 +457,7 @@ namespace OBDATEC.WordOffice
             }
 
             int channelTableHeight = 0;
-            if (App.FileProject.softType == SoftType.Quality && ChannelwriteableBitmap != null)
+            if (App.FileProject.softType == SoftType.Grouting && App.PrintContentSetting.GraphTableItems[2].IsChecked && ChannelwriteableBitmap != null)
             {
                 channelTableHeight = 80;
                 var row = new Row(doc);
@@ -1087,7 +1088,7 @@ namespace OBDATEC.WordOffice
         }
         void TestValuesFromFile()
         {
-            if (App.FileProject.softType != SoftType.Quality)
+            if (App.FileProject.softType != SoftType.Grouting)
             {
                 arrTestValues[0] = App.ExportApp.analyResult.StructureNo;
                 arrTestValues[1] = App.ExportApp.analyResult.CheckRangeNo;
@@ -1174,7 +1175,7 @@ namespace OBDATEC.WordOffice
                         testParaTableList.Add(new ParaTable(App.PrintContentSetting.TestTableItems[i].Name, curRow, curCol, 90));
                         curCol++;
                         // arrTestValues is indexed by the item's position in TestTableItems;
-                        // TestValuesFromFile fills 8 slots, or 12 for Quality, so the item list
+                        // TestValuesFromFile fills 8 slots, or 12 for Grouting, so the item list
                         // must be at least that long.
                         testParaTableList.Add(new ParaTable(arrTestValues[i], curRow, curCol, 160));
                         curCol++;
@@ -1222,7 +1223,7 @@ namespace OBDATEC.WordOffice
                 WriteableBitmap curWriteableBitmap1 = null;
                 var cData = new ChromatogramData();
                 var UCThingView = new Draw2D();
-                if (App.FileProject.softType != SoftType.Quality)
+                if (App.FileProject.softType != SoftType.Grouting)
                 {
                     cData.SetAnalyModel(App.ExportApp);
                     UCThingView.data = cData;
@@ -1236,11 +1237,11 @@ namespace OBDATEC.WordOffice
                 graphTableList.Add(curWriteableBitmap1);
             }
 
-            // GraphTableItems is laid out as [structure, chromatogram, channel (Quality only), X
+            // GraphTableItems is laid out as [structure, chromatogram, channel (Grouting only), X
             // thickness, Y thickness]; tempOffset skips the channel slot when the software type is
-            // not Quality.
+            // not Grouting.
             int tempOffset = 2;
-            if (App.FileProject.softType == SoftType.Quality)
+            if (App.FileProject.softType == SoftType.Grouting)
             {
                 ChannelwriteableBitmap = null;
                 var ucChannelAnalysisView = new ChannelAnalysisView();
