@@ -438,7 +438,7 @@ namespace OBDATEC
                             iValue = ShareElement.memcpy(buffer, iPos, 1);
                             channel.SensorType = BitConverter.ToInt32(iValue, 0);
                             iPos += 1;
-                            channel.Sensitivity = BitConverter.ToSingle(buffer, iPos);
+                            channel.SensorType = BitConverter.ToInt32(buffer, iPos);
                             iPos += 4;
                             iValue = ShareElement.memcpy(buffer, iPos, 1);
                             channel.Integral = BitConverter.ToInt32(iValue, 0);

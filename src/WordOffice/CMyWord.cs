@@ -457,7 +457,7 @@ namespace OBDATEC.WordOffice
             }
 
             int channelTableHeight = 0;
-            if (App.FileProject.softType == SoftType.Grouting && App.PrintContentSetting.GraphTableItems[2].IsChecked && ChannelwriteableBitmap != null)
+            if (App.FileProject.softType == SoftType.Grouting && ChannelwriteableBitmap != null)
             {
                 channelTableHeight = 80;
                 var row = new Row(doc);
@@ -579,7 +579,7 @@ namespace OBDATEC.WordOffice
 
                             var shape1 = new Shape(doc, ShapeType.Image);
                             shape1.ImageData.SetImage(msPic1);
-                            SetShapeFormat(shape1, graphWidth, 320);
+                            SetShapeFormat(shape1, addGraphWidth, 320);
                             SetCellFormat(cell, 96);
                             par.Runs.Add(shape1);
                         }
@@ -625,7 +625,7 @@ namespace OBDATEC.WordOffice
 
                             var shape1 = new Shape(doc, ShapeType.Image);
                             shape1.ImageData.SetImage(msPic1);
-                            SetShapeFormat(shape1, graphWidth, 320);
+                            SetShapeFormat(shape1, addGraphWidth, 320);
                             SetCellFormat(cell, 96);
                             par.Runs.Add(shape1);
                         }
