@@ -957,7 +957,7 @@ namespace OBDATEC
                 }
                 operate[iLine, iPoint].CurIndex = wave;
                 operate[iLine, iPoint].AnalyIndex = wave;
-                operate[iLine, iPoint].Direction = BitConverter.ToInt32(buff, index);
+                operate[iLine, iPoint].Direction = Direction = BitConverter.ToInt32(buff, index);
                 index += 4;
                 operate[iLine, iPoint].datas[wave].HighPass = BitConverter.ToInt32(buff, index);
                 index += 4;
@@ -1043,7 +1043,7 @@ namespace OBDATEC
                         WriteToFile(fileStream, j);              //记录分析波形的点序号
                         int iBanaly = operate[i, j].bAnaly == true ? 1 : 0;
                         WriteToFile(fileStream, iBanaly);               //记录该点是否被分析过
-                        WriteToFile(fileStream, operate[i, j].Direction);      //记录测点的分析方向  0  水平  1  垂直
+                        WriteToFile(fileStream, Direction);      //记录测点的分析方向  0  水平  1  垂直
                         WriteToFile(fileStream, operate[i, j].datas[iWave].HighPass);  //记录高通值
                         WriteToFile(fileStream, operate[i, j].datas[iWave].LowPass);   //记录低通值
                         WriteToFile(fileStream, operate[i, j].datas[iWave].TimeExpend, 4);  //记录时间放大倍数
@@ -1262,11 +1262,11 @@ namespace OBDATEC
                             if (Direction == 0 && LastLine == i)
                             {
                                 interbal = projectInfo.PointDis;
-                                if (operate[i, j].SuspiciousPointStatus == 2)
+                                if (operate[i, j] != null && operate[i, j].SuspiciousPointStatus == 2)
                                 {
                                     slightPoints.Add(string.Format("(x{0},y{1})", i + 1, j + 1));
                                 }
-                                if (operate[i, j].SuspiciousPointStatus == 3)
+                                if (operate[i, j] != null && operate[i, j].SuspiciousPointStatus == 3)
                                 {
                                     seriousPoints.Add(string.Format("(x{0},y{1})", i + 1, j + 1));
                                 }
@@ -1274,11 +1274,11 @@ namespace OBDATEC
                             if (Direction == 1 && LastPoint == j)
                             {
                                 interbal = projectInfo.LineDis;
-                                if (operate[i, j].SuspiciousPointStatus == 2)
+                                if (operate[i, j] != null && operate[i, j].SuspiciousPointStatus == 2)
                                 {
                                     slightPoints.Add(string.Format("(x{0},y{1})", i + 1, j + 1));
                                 }
-                                if (operate[i, j].SuspiciousPointStatus == 3)
+                                if (operate[i, j] != null && operate[i, j].SuspiciousPointStatus == 3)
                                 {
                                     seriousPoints.Add(string.Format("(x{0},y{1})", i + 1, j + 1));
                                 }
@@ -1306,7 +1306,7 @@ namespace OBDATEC
                     SuspiciousResult += string.Format("灌浆密实度为{0}，", operate[LastLine, LastPoint].Compactness.ToString("P"));
                     if (levelReadonly == false)
                     {
-                        operate[LastLine, LastPoint].GroutingLevel = CalGroutLevel(operate[LastLine, LastPoint].Compactness);
+                        ModifyGroutingLevel(LastLine, LastPoint, CalGroutLevel(operate[LastLine, LastPoint].Compactness));
                     }
                     SuspiciousResult += string.Format("密实度等级为{0}。", App.FileProject.Level[operate[LastLine, LastPoint].GroutingLevel]);
                     GetAnalyResult();

@@ -660,13 +660,16 @@ namespace OBDATEC
 
             App.AppFile.operate[App.AppFile.LastLine, App.AppFile.LastPoint].bOprate = true;
 
-            // Spectrum values for the current wave are reset before GetAnalyResult reads them;
-            // UpdateReslut then redraws the result.
-            App.AppFile.operate[App.AppFile.LastLine, App.AppFile.LastPoint].SetSpecturmValue(App.AppFile.CurIndexWave);
-            App.AppFile.GetAnalyResult();
+            // Applied as Enter in the Speed box: every wave takes the speed, then the redraw.
+            App.AppFile.SetAllPointSpeed();
 
             MainWindow mainWnd = System.Windows.Application.Current.MainWindow as MainWindow;
-            mainWnd.myMainView.curveStaff.UpdateReslut();
+            for (int i = 0; i < App.AppFile.operate[App.AppFile.LastLine, App.AppFile.LastPoint].datas.Count; i++)
+            {
+                mainWnd.myMainView.curveStaff.RedrawWave(i);
+            }
+
+            App.AppFile.SetTestInfoResult(false);
         }
     }
 }

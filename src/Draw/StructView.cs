@@ -451,9 +451,8 @@ namespace OBDATEC.Draw
                 MessageBoxResult result = myMessageBox.Show("是否标注为可疑测点?", "询问", MessageBoxButton.YesNo);
                 if (result == MessageBoxResult.Yes)
                 {
-                    // This clamps a negative AnalyIndex to 0 and leaves non-negative values
-                    // unchanged.
-                    App.AppFile.operate[curLine, curPoint].AnalyIndex = App.AppFile.operate[curLine, curPoint].AnalyIndex > 0 ? App.AppFile.operate[curLine, curPoint].AnalyIndex : 0;
+                    // The analysed hammer is the one the user chose, the point's CurIndex.
+                    App.AppFile.operate[curLine, curPoint].AnalyIndex = App.AppFile.operate[curLine, curPoint].CurIndex;
                     App.AppFile.operate[curLine, curPoint].bAnaly = true;
                     // Status 1 is the plain suspicious mark. The defect menu writes 2, 3 or 4
                     // instead.
@@ -551,7 +550,7 @@ namespace OBDATEC.Draw
         private void RefreshGroutingView()
         {
             MainWindow mWindows = Application.Current.MainWindow as MainWindow;
-            App.AppFile.operate[curLine, curPoint].AnalyIndex = App.AppFile.operate[curLine, curPoint].AnalyIndex > 0 ? App.AppFile.operate[curLine, curPoint].AnalyIndex : 0;
+            App.AppFile.operate[curLine, curPoint].AnalyIndex = App.AppFile.operate[curLine, curPoint].CurIndex;
             App.AppFile.operate[curLine, curPoint].bAnaly = true;
             mWindows.myMainView.SetModel();
 
