@@ -187,6 +187,7 @@ namespace OBDATEC
             ConfigManage.IsLoadTheme = true;
             InitializeTheme();
             InitializeGlobal();
+            OBDATEC.MainWindow.ReadSetting();
         }
         public static bool IsArgsOpenFile = false;
         public static string ArgsOpenFile = string.Empty;

@@ -488,7 +488,10 @@ namespace OBDATEC
                     Channel.IsReDraw = true;
                 }
                 dataGrid.RefreshGridView();
-                this.Draw2D3D.InitialView();
+                if (ResultViewBT.IsEnabled)
+                {
+                    this.Draw2D3D.InitialView();
+                }
 
                 UpdateReslut();
 
@@ -514,7 +517,10 @@ namespace OBDATEC
                     Channel.IsReDraw = true;
                 }
                 dataGrid.RefreshGridView();
-                this.Draw2D3D.InitialView();
+                if (ResultViewBT.IsEnabled)
+                {
+                    this.Draw2D3D.InitialView();
+                }
 
             }
         }

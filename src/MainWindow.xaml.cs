@@ -30,7 +30,6 @@ namespace OBDATEC
             SetSoftType();
             App.FileProject.fileSuffixName = App.FileProject.GetFileSuffixName();
             App.PrintContentSetting = new PrintContentSetting();
-            ReadSetting();
 
             InitializeComponent();
             statusInfo = new TextBlock[] { StatusInfo0, StatusInfo1, StatusInfo2 };
@@ -65,7 +64,8 @@ namespace OBDATEC
         }
 
         #region 设置的读写
-        private void ReadSetting()
+        //App启动时读取（主窗口与报告模式都用）
+        public static void ReadSetting()
         {
             if (!File.Exists(SettingFile))
             {
@@ -237,6 +237,11 @@ namespace OBDATEC
         private void IsReportView(object sender, CanExecuteRoutedEventArgs e)
         {
             e.CanExecute = bReportView && App.AppFile.IsOpen;
+        }
+
+        private void HasResultView(object sender, CanExecuteRoutedEventArgs e)
+        {
+            e.CanExecute = App.AppFile.IsOpen && myMainView.curveStaff.ResultViewBT.IsEnabled;
         }
         #endregion
 

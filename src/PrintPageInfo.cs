@@ -10,13 +10,13 @@ namespace OBDATEC
     /// </summary>
     public class PrintPageInfo
     {
-        //页面尺寸与边距，单位毫米（A4，Word 默认边距）
+        //页面尺寸与边距，单位毫米（A4；左右边距容得下报告 500 磅宽的表格）
         public double PageWidth { get; set; } = 210;
         public double PageHeight { get; set; } = 297;
         public double TopMargin { get; set; } = 25.4;
         public double BottomMargin { get; set; } = 25.4;
-        public double LeftMargin { get; set; } = 31.8;
-        public double RightMargin { get; set; } = 31.8;
+        public double LeftMargin { get; set; } = 15;
+        public double RightMargin { get; set; } = 15;
         //行高，单位毫米
         public double LineHeight { get; set; } = 5.5;
 

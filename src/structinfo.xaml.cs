@@ -187,7 +187,10 @@ namespace OBDATEC
                     // result is recomputed.
                     App.AppFile.operate[App.AppFile.LastLine, App.AppFile.LastPoint].bOprate = true;
 
-                    mainWnd.myMainView.curveStaff.Draw2D3D.InitialView();
+                    if (mainWnd.myMainView.curveStaff.ResultViewBT.IsEnabled)
+                    {
+                        mainWnd.myMainView.curveStaff.Draw2D3D.InitialView();
+                    }
 
                     // Depth and diameter limits depend on thickness but are only checked while
                     // typing, so they are pulled down to thickness - 1 here; thickness 300 with

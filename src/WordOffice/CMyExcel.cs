@@ -178,13 +178,6 @@ namespace OBDATEC.WordOffice
                 FillExcel(book.Worksheets[0], App.AppFile.LastLine, App.AppFile.LastPoint);
             }
             book.Save(_strExcelPath, Aspose.Cells.SaveFormat.Xlsx);
-            SaveRecord();
-        }
-
-        //导出记录写入 Record.xml
-        private void SaveRecord()
-        {
-            AnalyseSaveRecord.SaveRecord(App.FileProject.Equepment[App.AppFile.analyResult.InstrumentType], App.AppFile.analyResult.StrProName, App.AppFile.analyResult.ItemName, App.FileProject.OpenFile, _strExcelPath, 1);
         }
 
         public void DoCountInfo()
@@ -261,7 +254,6 @@ namespace OBDATEC.WordOffice
             }
             sheet.AutoFitColumn(0);
             book.Save(_strExcelPath, Aspose.Cells.SaveFormat.Xlsx);
-            SaveRecord();
             // Clearing book makes every later write method return early until CreateExcel is
             // called again, so each workbook is filled and saved once.
             book = null;

@@ -259,7 +259,6 @@ namespace OBDATEC.WordOffice
             }
             builder = null;
             doc = null;
-            AnalyseSaveRecord.SaveRecord(App.FileProject.Equepment[App.AppFile.analyResult.InstrumentType], App.ExportApp.analyResult.StrProName, App.ExportApp.analyResult.ItemName, App.FileProject.OpenFile, fileName, 1);
             return ret;
         }
         private List<Section> ExportCurInfo()
