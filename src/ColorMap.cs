@@ -13,12 +13,12 @@ namespace OBDATEC
         /// <summary>
         /// 第i行在0..1上的位置
         /// </summary>
-        private float T(int i)
+        private float GetRowPosition(int i)
         {
             return (float)i / (colormapLength - 1);
         }
 
-        private static int C(float v)
+        private static int ToColorValue(float v)
         {
             if (v < 0) v = 0;
             if (v > 1) v = 1;
@@ -28,9 +28,9 @@ namespace OBDATEC
         private void Set(int[,] cmap, int i, float r, float g, float b)
         {
             cmap[i, 0] = alphaValue;
-            cmap[i, 1] = C(r);
-            cmap[i, 2] = C(g);
-            cmap[i, 3] = C(b);
+            cmap[i, 1] = ToColorValue(r);
+            cmap[i, 2] = ToColorValue(g);
+            cmap[i, 3] = ToColorValue(b);
         }
 
         /// <summary>
@@ -42,7 +42,7 @@ namespace OBDATEC
             int n = stops.GetLength(0) - 1;
             for (int i = 0; i < colormapLength; i++)
             {
-                float p = T(i) * n;
+                float p = GetRowPosition(i) * n;
                 int k = Math.Min((int)p, n - 1);
                 float f = p - k;
                 Set(cmap, i, stops[k, 0] + (stops[k + 1, 0] - stops[k, 0]) * f,
@@ -57,7 +57,7 @@ namespace OBDATEC
             int[,] cmap = new int[colormapLength, 4];
             for (int i = 0; i < colormapLength; i++)
             {
-                Set(cmap, i, 1, T(i), 1 - T(i));
+                Set(cmap, i, 1, GetRowPosition(i), 1 - GetRowPosition(i));
             }
             return cmap;
         }
@@ -67,7 +67,7 @@ namespace OBDATEC
             int[,] cmap = new int[colormapLength, 4];
             for (int i = 0; i < colormapLength; i++)
             {
-                Set(cmap, i, T(i), 0.5f + T(i) / 2, 0.4f);
+                Set(cmap, i, GetRowPosition(i), 0.5f + GetRowPosition(i) / 2, 0.4f);
             }
             return cmap;
         }
@@ -77,7 +77,7 @@ namespace OBDATEC
             int[,] cmap = new int[colormapLength, 4];
             for (int i = 0; i < colormapLength; i++)
             {
-                Set(cmap, i, 1, T(i), 0);
+                Set(cmap, i, 1, GetRowPosition(i), 0);
             }
             return cmap;
         }
@@ -87,7 +87,7 @@ namespace OBDATEC
             int[,] cmap = new int[colormapLength, 4];
             for (int i = 0; i < colormapLength; i++)
             {
-                Set(cmap, i, 0, T(i), 1 - T(i) / 2);
+                Set(cmap, i, 0, GetRowPosition(i), 1 - GetRowPosition(i) / 2);
             }
             return cmap;
         }
@@ -97,7 +97,7 @@ namespace OBDATEC
             int[,] cmap = new int[colormapLength, 4];
             for (int i = 0; i < colormapLength; i++)
             {
-                Set(cmap, i, T(i), T(i), T(i));
+                Set(cmap, i, GetRowPosition(i), GetRowPosition(i), GetRowPosition(i));
             }
             return cmap;
         }
@@ -107,7 +107,7 @@ namespace OBDATEC
             int[,] cmap = new int[colormapLength, 4];
             for (int i = 0; i < colormapLength; i++)
             {
-                Set(cmap, i, T(i), 1 - T(i), 1);
+                Set(cmap, i, GetRowPosition(i), 1 - GetRowPosition(i), 1);
             }
             return cmap;
         }
@@ -120,7 +120,7 @@ namespace OBDATEC
             int[,] cmap = new int[colormapLength, 4];
             for (int i = 0; i < colormapLength; i++)
             {
-                float t = T(i);
+                float t = GetRowPosition(i);
                 Set(cmap, i, t / 0.375f, (t - 0.375f) / 0.375f, (t - 0.75f) / 0.25f);
             }
             return cmap;
@@ -134,7 +134,7 @@ namespace OBDATEC
             int[,] cmap = new int[colormapLength, 4];
             for (int i = 0; i < colormapLength; i++)
             {
-                float t = T(i) * 4;
+                float t = GetRowPosition(i) * 4;
                 Set(cmap, i, Math.Min(t - 1.5f, 4.5f - t), Math.Min(t - 0.5f, 3.5f - t), Math.Min(t + 0.5f, 2.5f - t));
             }
             return cmap;
@@ -283,7 +283,7 @@ namespace OBDATEC
             if (zero > 1) zero = 1;
             for (int i = 0; i < colormapLength; i++)
             {
-                float t = T(i);
+                float t = GetRowPosition(i);
                 float[] end = t < zero ? low : high;
                 // 在零点为白色，越远离零点越接近端点颜色
                 float f = t < zero ? (zero - t) / zero : (zero < 1 ? (t - zero) / (1 - zero) : 0);
