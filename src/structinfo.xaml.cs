@@ -210,20 +210,7 @@ namespace OBDATEC
 
                 if (Speed.IsFocused)
                 {
-                    App.AppFile.analyResult.Speed = Convert.ToInt32(Speed.Text);
-
-                    App.AppFile.operate[App.AppFile.LastLine, App.AppFile.LastPoint].bOprate = true;
-
-                    // SetAllPointSpeed runs before the redraw so every wave of the current point
-                    // is drawn with the new speed.
-                    App.AppFile.SetAllPointSpeed();
-
-                    for (int i = 0; i < App.AppFile.operate[App.AppFile.LastLine, App.AppFile.LastPoint].datas.Count; i++)
-                    {
-                        mainWnd.myMainView.curveStaff.RedrawWave(i);
-                    }
-
-                    App.AppFile.SetTestInfoResult(false);
+                    SetSpeed(Convert.ToInt32(Speed.Text), mainWnd);
                 }
 
                 if (ChannelLength.IsFocused)
@@ -659,14 +646,21 @@ namespace OBDATEC
                 return;
             }
 
-            App.AppFile.analyResult.Speed = App.FileProject.speedFiles[index].FileSpeed;
+            // Applied as Enter in the Speed box.
+            SetSpeed(App.FileProject.speedFiles[index].FileSpeed, System.Windows.Application.Current.MainWindow as MainWindow);
+        }
+
+        //波速用于所有波形（Speed框回车与波速文件列表共用）
+        private void SetSpeed(int speed, MainWindow mainWnd)
+        {
+            App.AppFile.analyResult.Speed = speed;
 
             App.AppFile.operate[App.AppFile.LastLine, App.AppFile.LastPoint].bOprate = true;
 
-            // Applied as Enter in the Speed box: every wave takes the speed, then the redraw.
+            // SetAllPointSpeed runs before the redraw so every wave of the current point
+            // is drawn with the new speed.
             App.AppFile.SetAllPointSpeed();
 
-            MainWindow mainWnd = System.Windows.Application.Current.MainWindow as MainWindow;
             for (int i = 0; i < App.AppFile.operate[App.AppFile.LastLine, App.AppFile.LastPoint].datas.Count; i++)
             {
                 mainWnd.myMainView.curveStaff.RedrawWave(i);
