@@ -1004,7 +1004,6 @@ namespace OBDATEC
                 index += 128;
             }
             CurIndexWave = operate[LastLine, LastPoint].CurIndex;
-            Direction = operate[LastLine, LastPoint].Direction;
             return index;
         }
 
