@@ -626,7 +626,6 @@ namespace OBDATEC
                         }
                     }
                 }
-                SetTestInfoResult();
                 if (operate[LastLine, LastPoint] == null)
                 {
                     for (int j = 0; j < projectInfo.Lines; j++)
@@ -641,6 +640,7 @@ namespace OBDATEC
                         }
                     }
                 }
+                SetTestInfoResult();
 
                 if (Direction == 0)
                 {
@@ -832,9 +832,10 @@ namespace OBDATEC
             string date = DateTime.Now.ToString("yyyyMMdd");
             string version = "IXREMEX-IET-5.0.0-" + date;
             int i = 0, j = 0;
+            FileStream writeFile = null;
             try
             {
-                FileStream writeFile = new FileStream(filePath, FileMode.Create);
+                writeFile = new FileStream(filePath, FileMode.Create);
                 byte[] strBuffer = new byte[1000];
                 byte[] bInt = new byte[1000];
                 ShareElement.memset(strBuffer, 0, 1000);
@@ -869,11 +870,12 @@ namespace OBDATEC
             }
             catch
             {
+                if (writeFile != null) writeFile.Close();
                 BSaved = true;
                 return false;
             }
             BSaved = true;
-            return false;
+            return true;
         }
 
         int ReadAnaly(byte[] buff, int index, int len)

@@ -6,11 +6,13 @@ using Xunit;
 
 namespace OBDATEC.Tests
 {
+    [Collection("App")]
     public class CoreFileTests
     {
         // A data file in the layout OpenFile reads: header, project, sample and channel
-        // parameters, then each point's hammers as a decaying 10 kHz sine sampled every 2 us.
-        static byte[] MakeIeth(int lines, int points, int hammers, int sampleLen)
+        // parameters (integral 1), then each point's hammers as a decaying 10 kHz sine sampled
+        // every 2 us; the point numbered skip (line * points + point) is left untested.
+        static byte[] MakeIeth(int lines, int points, int hammers, int sampleLen, int skip = -1)
         {
             var ms = new MemoryStream();
             var w = new BinaryWriter(ms);
@@ -37,14 +39,15 @@ namespace OBDATEC.Tests
             w.Write((byte)0);
             pos[2] = (int)ms.Position;
             text("TDCS", 4);
-            w.Write(1); w.Write(0); w.Write(new byte[71]);
+            w.Write(1); w.Write(0); w.Write(new byte[6]); w.Write((byte)1); w.Write(new byte[64]);
             pos[3] = (int)ms.Position;
             text("SYSJ", 4);
-            w.Write(lines * points); w.Write(new byte[64]);
+            w.Write(lines * points - (skip < 0 ? 0 : 1)); w.Write(new byte[64]);
             for (int i = 0; i < lines; i++)
             {
                 for (int j = 0; j < points; j++)
                 {
+                    if (i * points + j == skip) continue;
                     w.Write(hammers); w.Write(i + 1); w.Write(j + 1); w.Write(new byte[12 + 128]);
                     for (int h = 0; h < hammers * sampleLen; h++)
                     {
@@ -62,17 +65,24 @@ namespace OBDATEC.Tests
             return ms.ToArray();
         }
 
-        [Fact]
-        public void GroutingAnalysis_SavedAndOpenedAgain_KeepsDirectionLevelsAndHammer()
+        // The grouting type, as the program's start sets it.
+        static void StartGrouting()
         {
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             App.FileProject = new CFileProject { softType = SoftType.Thickness, fileSuffixName = "IETH" };
             App.FileProject.Equepment.Add("IXREMEX-IET(C)");
             App.FileProject.Level.AddRange(new[] { "Ⅰ级", "Ⅱ级", "Ⅲ级", "Ⅳ级" });
+        }
+
+        [Fact]
+        public void GroutingAnalysis_SavedAndOpenedAgain_KeepsDirectionLevelsAndHammer()
+        {
+            StartGrouting();
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".IETH");
             File.WriteAllBytes(path, MakeIeth(3, 2, 2, 256));
             App.AppFile = new CAppFile();
             Assert.True(App.AppFile.OpenFile(path));
+            Assert.Equal(1, App.AppFile.chanPara.Channel[0].Integral);
 
             // Y direction; point (2,2) on its second hammer marked a minor defect, as its menu does.
             App.AppFile.Direction = 1;
@@ -87,7 +97,7 @@ namespace OBDATEC.Tests
             Assert.Equal(1, marked.GroutingLevel);        // 1 - 100 * 0.01 / 10 = 90 %
             App.AppFile.LastLine = 0;
             App.AppFile.LastPoint = 0;
-            App.AppFile.SaveFile(path, true);
+            Assert.True(App.AppFile.SaveFile(path, true));
 
             App.AppFile = new CAppFile();
             Assert.True(App.AppFile.OpenFile(path));
@@ -97,6 +107,20 @@ namespace OBDATEC.Tests
             Assert.Equal(1, App.AppFile.operate[0, 1].GroutingLevel);
             Assert.Equal(0, App.AppFile.operate[1, 0].GroutingLevel);
             Assert.Equal(1, App.AppFile.operate[1, 1].AnalyIndex);
+        }
+
+        [Fact]
+        public void GroutingFile_WithFirstPointUntested_OpensOnItsTestedPoint()
+        {
+            StartGrouting();
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".IETH");
+            File.WriteAllBytes(path, MakeIeth(1, 2, 1, 256, 0));
+            App.AppFile = new CAppFile();
+            bool opened = App.AppFile.OpenFile(path);
+            File.Delete(path);
+            Assert.True(opened);
+            Assert.Null(App.AppFile.operate[0, 0]);
+            Assert.Equal(1, App.AppFile.LastPoint);
         }
     }
 }
