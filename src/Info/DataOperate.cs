@@ -152,10 +152,10 @@ namespace OBDATEC.Info
         }
 
         /// <summary>
-        /// A point of zero or below means none is chosen, and the spectrum peak is used instead. fF
-        /// = IndexSpecturm / SampleLen * 1e6 / Inteval. With Inteval 2, SampleLen 1024 and index
-        /// 20, fF is about 9766 Hz, and Speed 4000 gives a thickness of 4000000 / 2 / 9766, about
-        /// 204.
+        /// A point of zero or below means none is chosen, and the spectrum peak is used instead; a
+        /// peak at bin zero, or none, counts as bin 1. fF = IndexSpecturm / SampleLen * 1e6 /
+        /// Inteval. With Inteval 2, SampleLen 1024 and index 20, fF is about 9766 Hz, and Speed
+        /// 4000 gives a thickness of 4000000 / 2 / 9766, about 204.
         /// </summary>
         public void SetSpecturmValue(int index)
         {
@@ -164,7 +164,7 @@ namespace OBDATEC.Info
                 datas[index].IndexSpecturm = GetMaxSpectrumPoint(index);
             }
             float interval = 1.0f / Inteval * 1000f * 1000f;
-            float fF = datas[index].IndexSpecturm * 1f / SampleLen * interval;
+            float fF = Math.Max(datas[index].IndexSpecturm, 1) * 1f / SampleLen * interval;
 
             // Report mode takes the wave speed from ExportApp instead of AppFile.
             if (!App.IsReportMode)
@@ -213,21 +213,21 @@ namespace OBDATEC.Info
             Burg(500, 0.0001f, 10);
             CalSpectrumData(index);
             int maxIndex = GetMaxSpectrumPoint(index);
-            // Only a zero index is raised to 1. m_fFmax = maxIndex * 1e6 / (Inteval * (SampleLen -
-            // 1)).
-            if (maxIndex == 0)
+            // An index of zero or below is raised to 1. m_fFmax = maxIndex * 1e6 / (Inteval *
+            // (SampleLen - 1)).
+            if (maxIndex <= 0)
                 maxIndex = 1;
             datas[index].m_fFmax = maxIndex * 1000000.0f / (Inteval * (SampleLen - 1));
 
         }
         /// <summary>
-        /// The frequency step per bin is divided by Exp. With Inteval 2, Exp 1 and SampleLen 1024,
-        /// a SpectrumExpend of 50000 gives 50000 / 500000 * 1024 = 102 bins, and the fixed 80000
-        /// gives 163 bins. Both lengths are copied out of a SampleLen buffer.
+        /// The frequency step per bin is 1e6 / Inteval / SampleLen, whatever the gain Exp. With
+        /// Inteval 2 and SampleLen 1024, a SpectrumExpend of 50000 gives 50000 / 500000 * 1024 =
+        /// 102 bins, and the fixed 80000 gives 163 bins. Both lengths are copied out of a SampleLen buffer.
         /// </summary>
         public void CalSpectrumData(int index)
         {
-            float interval = 1e6f / Inteval / datas[index].Exp;
+            float interval = 1e6f / Inteval;
             datas[index].SpectrumLen = (int)(datas[index].SpectrumExpend / interval * SampleLen);      
             
             datas[index].DataSep = new float[datas[index].SpectrumLen];
@@ -361,9 +361,9 @@ namespace OBDATEC.Info
             int FistMaxI = 0;
             int pointid = 0;
             pointid = App.AppFile.samplePara.DelayPoints + 30 + 300;
-            if (pointid > SampleLen)
+            if (pointid > SampleLen - 2)
             {
-                pointid = SampleLen;
+                pointid = SampleLen - 2;
             }
             for (int i = 0; i < (SampleLen / 2); i++)
             {
@@ -377,9 +377,9 @@ namespace OBDATEC.Info
                 if (datas[CurIndex].WaveData[FistMaxI] < datas[CurIndex].WaveData[i])
                 {
                     if ((datas[CurIndex].WaveData[i] > datas[CurIndex].WaveData[i - 1] &&
-                        datas[CurIndex].WaveData[i] > datas[CurIndex].WaveData[i] - 2.0f) &&
+                        datas[CurIndex].WaveData[i] > datas[CurIndex].WaveData[i - 2]) &&
                         (datas[CurIndex].WaveData[i] > datas[CurIndex].WaveData[i + 1] &&
-                        datas[CurIndex].WaveData[i] > datas[CurIndex].WaveData[i] + 2.0f))
+                        datas[CurIndex].WaveData[i] > datas[CurIndex].WaveData[i + 2]))
                     {
                         FistMaxI = i;
                         if ((datas[CurIndex].WaveData[i] * 3) >= max_MaxInt)
