@@ -323,6 +323,8 @@ namespace OBDATEC
 				List<string[]> filePath_temp = new List<string[]>();
 				List<string> FileDocumentPath_temp = new List<string>();
 				List<bool[]> isFileAnalyse_temp = new List<bool[]>();
+				List<bool> isApplyAll_temp = new List<bool>(m_IsApplyAllProject);
+				List<List<string>> isNotApplyAll_temp = new List<List<string>>(m_IsNotAppleAllProjectFilePath);
 				if (FileOpenDocumentIndex > 0)
 				{
 					ProName = FileDocumentPath[FileOpenDocumentIndex - 1];
@@ -353,8 +355,11 @@ namespace OBDATEC
 				//对项目名进行排序
 				FilePath.Clear();
 				IsFileAnalyse.Clear();
-				// Only the folder names are sorted; the file lists and flag arrays are then moved
-				// to match by looking each sorted name up in the saved copy.
+				m_IsApplyAllProject.Clear();
+				m_IsNotAppleAllProjectFilePath.Clear();
+				// Only the folder names are sorted; the file lists, flag arrays and apply-all
+				// settings are then moved to match by looking each sorted name up in the saved copy.
+				// A folder just added has no apply-all entry yet and gets the default one here.
 				FileDocumentPath.Sort();
 				//路径重新赋值
 				for (int i = 0; i < FileDocumentPath.Count; i++)
@@ -369,6 +374,8 @@ namespace OBDATEC
 							loc = j;
 							FilePath.Add(filePath_temp[loc]);
 							IsFileAnalyse.Add(isFileAnalyse_temp[loc]);
+							m_IsApplyAllProject.Add(loc < isApplyAll_temp.Count && isApplyAll_temp[loc]);
+							m_IsNotAppleAllProjectFilePath.Add(loc < isNotApplyAll_temp.Count ? isNotApplyAll_temp[loc] : new List<string>());
 						}
 					}
 					if (ProName.CompareTo(FileDocumentPath[i]) == 0)
@@ -637,7 +644,7 @@ namespace OBDATEC
 				return fTmpValue;
 			}
 			else
-				return 0;
+				return 0f;
 		}
 	}
 }

@@ -16,15 +16,12 @@ namespace OBDATEC {
         private int _midLineThin;
         private int _decimal = 2;
 
-        /// <summary>
-        /// WaveClr and WaveThin change without raising PropertyChanged, so bound views do not
-        /// refresh when they are set.
-        /// </summary>
         public Color WaveClr {
             get { return _waveClr; }
             set {
                 if (_waveClr != value) {
                     _waveClr = value;
+                    OnPropertyChanged("WaveClr");
                 }
             }
         }
@@ -34,6 +31,7 @@ namespace OBDATEC {
             set {
                 if (_waveThin != value) {
                     _waveThin = value;
+                    OnPropertyChanged("WaveThin");
                 }
             }
         }
