@@ -67,8 +67,7 @@ namespace OBDATEC {
 
         /// <summary>
         /// Two nodes are equal only when all four strings match and the child lists have the same
-        /// length with each pair equal under ==; two childless nodes always compare unequal, since
-        /// ret is set only on the last child.
+        /// length with each pair equal under ==; childless nodes with the same strings are equal.
         /// </summary>
         public override bool Equals(object obj) {
 
@@ -82,6 +81,7 @@ namespace OBDATEC {
                 arr.Icon == Icon &&
                 arr.AnalysizeFlag == AnalysizeFlag &&
                 arr.Children.Count == Children.Count) {
+                ret = true;
                 for (int i = 0; i < arr.Children.Count; i++) {
                     // == here compares references, not this Equals, so equal-looking but separate
                     // child nodes fail the match.
@@ -92,6 +92,7 @@ namespace OBDATEC {
                         }
                     }
                     else {
+                        ret = false;
                         break;
                     }
                 }

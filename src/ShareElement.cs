@@ -237,12 +237,12 @@ namespace OBDATEC
             int iBufLen = (iLen + 1) * 2;
             iBufLen = (iBufLen < 4) ? 4 : iBufLen;
             byte[] chByte = new byte[iBufLen];
-            MyBitConvert.Int32InBytes(iLen, chByte, 0);
-            // The prefix is the character count and exactly that many bytes follow, which is the
-            // count ReadString consumes.
+            MyBitConvert.Int32InBytes(iLen * 2, chByte, 0);
+            // The prefix is the byte count of the UTF-16 text that follows, which is the count
+            // ReadString consumes.
             fs.Write(chByte, 0, 4);
             System.Text.Encoding.Unicode.GetBytes(__str, 0, iLen, chByte, 0);
-            fs.Write(chByte, 0, iLen);
+            fs.Write(chByte, 0, iLen * 2);
         }
 
         //以下实现混凝土强度与界面数组的对应（十进制数对应；c15=0;c34=3）
@@ -276,11 +276,13 @@ namespace OBDATEC
         public static int GetDecimalNum(double dvalue)
         {
             // Counts places up to the first nonzero fractional digit: 2.05 gives 2 and 0.25 gives
-            // 1. A fraction below the threshold, including any negative value, gives 0.
+            // 1. A fraction below the threshold, including any negative value, gives 0. The
+            // multiplier is a double, so a residue such as 4e-16 cannot overflow it.
             double dw = dvalue - (int)dvalue;
             if (dw < 1.401298464324817E-45)
                 return 0;
-            int k = 0, i = 1, j = 0;
+            int k = 0, j = 0;
+            double i = 1;
             do
             {
                 k = (int)(i * dw);
@@ -427,9 +429,9 @@ namespace OBDATEC
             //strValue：要显示的文本;fontsize：字号;fontfamily：字体;g控件的宽;g控件的高
             // 1。首先，计算要显示的文本共多少次 m
             FormattedText ft = new FormattedText(strValue, CultureInfo.InvariantCulture, FlowDirection.LeftToRight, new Typeface(fontFamily.ToString()), (double)fontsize, System.Windows.Media.Brushes.Black);
-            // Rounds the single-line width to whole multiples of dw: text 250 wide in a width of
-            // 100 gives 3.
-            int m = (int)(ft.WidthIncludingTrailingWhitespace / dw + 0.5);
+            // Rounds the single-line width up to whole multiples of dw: text 250 wide in a width
+            // of 100 gives 3.
+            int m = (int)Math.Ceiling(ft.WidthIncludingTrailingWhitespace / dw);
             return m;
         }
 
@@ -438,7 +440,7 @@ namespace OBDATEC
         /// </summary>
         public static int MeasureLineCount(string strValue, float fontsize, string fontFamily, double dw)
         {
-            if (Math.Abs(dw - 0.0) < 0)
+            if (Math.Abs(dw - 0.0) <= 0)
                 return 1;
 
             FormattedText ft = new FormattedText(strValue, CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface(fontFamily.ToString()), fontsize, System.Windows.Media.Brushes.Black);
@@ -527,6 +529,7 @@ namespace OBDATEC
                 strSize = g.MeasureString(content, MyFont).Width;
                 strHeight = g.MeasureString(content, MyFont).Height;
             }
+            MyFont.Dispose();
             return fontSize;
         }
     }

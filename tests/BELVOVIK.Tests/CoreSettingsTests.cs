@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading.Tasks;
 using System.Xml;
 using OBDATEC.Tools;
 using Xunit;
@@ -62,6 +66,39 @@ namespace OBDATEC.Tests
             Assert.Equal(string.Empty, s);
             Assert.False(XmlHelper.GetElementValue(xml.DocumentElement, "Bad", out i));
             Assert.Equal(0, i);
+        }
+
+        [Fact]
+        public void ShareElement_WriteString_ThenReadString_GivesWholeString()
+        {
+            string path = Path.GetTempFileName();
+            var fs = new FileStream(path, FileMode.Create, FileAccess.ReadWrite);
+            ShareElement.WriteString(ref fs, "测点A-12");
+            fs.Position = 0;
+            string s;
+            ShareElement.ReadString(ref fs, out s);
+            fs.Dispose();
+            File.Delete(path);
+            Assert.Equal("测点A-12", s);
+        }
+
+        [Fact]
+        public void ShareElement_GetDecimalNum_TinyResidue_Ends()
+        {
+            var t = Task.Run(() => ShareElement.GetDecimalNum(3.0000000000000004));
+            Assert.True(t.Wait(5000));
+            Assert.Equal(16, t.Result);
+            Assert.Equal(2, ShareElement.GetDecimalNum(2.05));
+        }
+
+        [Fact]
+        public void FileTreeNode_Equals_LeafNodeMatchesItselfAndItsCopy()
+        {
+            var a = new FileTreeNode { Name = "C:\\d\\a.IETN", DispayName = "a.IETN" };
+            var list = new List<FileTreeNode> { a };
+            Assert.Contains(new FileTreeNode { Name = "C:\\d\\a.IETN", DispayName = "a.IETN" }, list);
+            Assert.DoesNotContain(new FileTreeNode { Name = "C:\\d\\b.IETN", DispayName = "b.IETN" }, list);
+            Assert.True(list.Remove(a));
         }
     }
 }
