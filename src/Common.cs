@@ -196,10 +196,9 @@ namespace OBDATEC
         public ushort name_count;
     }
     /// <summary>
-    /// LayoutKind.Auto lets the runtime reorder fields, so this struct cannot be marshalled to
-    /// native code as laid out.
+    /// Fields in declaration order, as in the native buffer that the adapter status fills.
     /// </summary>
-    [StructLayout(LayoutKind.Auto)]
+    [StructLayout(LayoutKind.Sequential)]
     public struct ASTAT
     {
         public ADAPTER_STATUS adapt;

@@ -14,12 +14,14 @@ namespace OBDATEC
             try
             {
                 //创建写入文件流  
-                FileStream fs = new FileStream(fileName, FileMode.Create);
-                XmlSerializer xs = new XmlSerializer(typeof(T));
-                //序列化对象  
-                xs.Serialize(fs, obj);
-                //关闭写入文件流  
-                fs.Close();
+                using (FileStream fs = new FileStream(fileName, FileMode.Create))
+                {
+                    XmlSerializer xs = new XmlSerializer(typeof(T));
+                    //序列化对象  
+                    xs.Serialize(fs, obj);
+                    //关闭写入文件流  
+                    fs.Close();
+                }
                 //obj：需要序列化的对象  
                 //fileName绝对路径的文件名称  
                 return true;
@@ -41,20 +43,22 @@ namespace OBDATEC
                     return default(T);
                 }
                 //创建读取文件流  
-                FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read);
-                XmlSerializer xs = new XmlSerializer(typeof(T));
-                XmlReaderSettings settings = new XmlReaderSettings();
-                // DTDs are rejected and no resolver is set, so the file cannot pull in external
-                // entities.
-                settings.DtdProcessing = DtdProcessing.Prohibit;
-                settings.XmlResolver = null;
-                XmlReader reader = XmlReader.Create(fs, settings);
-                //反序列化对象  
-                T newObj = (T)xs.Deserialize(reader);
-                //关闭读取文件流  
-                reader.Close();
-                fs.Close();
-                return newObj;
+                using (FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read))
+                {
+                    XmlSerializer xs = new XmlSerializer(typeof(T));
+                    XmlReaderSettings settings = new XmlReaderSettings();
+                    // DTDs are rejected and no resolver is set, so the file cannot pull in external
+                    // entities.
+                    settings.DtdProcessing = DtdProcessing.Prohibit;
+                    settings.XmlResolver = null;
+                    XmlReader reader = XmlReader.Create(fs, settings);
+                    //反序列化对象  
+                    T newObj = (T)xs.Deserialize(reader);
+                    //关闭读取文件流  
+                    reader.Close();
+                    fs.Close();
+                    return newObj;
+                }
 
             }
             catch (Exception ex)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using System.Xml;
 using OBDATEC.Tools;
@@ -69,6 +70,16 @@ namespace OBDATEC.Tests
         }
 
         [Fact]
+        public void XMLHelper_DecodeXML_MalformedFile_ThrowsAndLeavesFileFree()
+        {
+            string path = Path.GetTempFileName();
+            File.WriteAllText(path, "<ArrayOfString><string>a</string>");
+            Assert.ThrowsAny<Exception>(() => XMLHelper.DecodeXML<List<string>>(path));
+            new FileStream(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+            File.Delete(path);
+        }
+
+        [Fact]
         public void ShareElement_WriteString_ThenReadString_GivesWholeString()
         {
             string path = Path.GetTempFileName();
@@ -99,6 +110,17 @@ namespace OBDATEC.Tests
             Assert.Contains(new FileTreeNode { Name = "C:\\d\\a.IETN", DispayName = "a.IETN" }, list);
             Assert.DoesNotContain(new FileTreeNode { Name = "C:\\d\\b.IETN", DispayName = "b.IETN" }, list);
             Assert.True(list.Remove(a));
+        }
+
+        [Fact]
+        public void ASTAT_MarshalsFromTheNativeAdapterBuffer()
+        {
+            IntPtr p = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(ASTAT)));
+            byte[] mac = { 0x00, 0x1A, 0x2B, 0x3C, 0x4D, 0x5E };
+            Marshal.Copy(mac, 0, p, 6);
+            var astat = (ASTAT)Marshal.PtrToStructure(p, typeof(ASTAT));
+            Marshal.FreeHGlobal(p);
+            Assert.Equal(mac, astat.adapt.adapter_address);
         }
     }
 }
