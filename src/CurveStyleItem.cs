@@ -21,15 +21,14 @@ namespace OBDATEC
         }
 
         /// <summary>
-        /// Like the copy constructor, writes fields directly, so bound views are not notified of
-        /// the new values.
+        /// Writes through the properties, so bound views are notified of the new values.
         /// </summary>
         public void Copy(CurveStyleItem other)
         {
-            this._sLabelContent = other.sLabelContent;
-            this._clr = other.clrValue;
-            this._styleIndex = other.lineStyleIndex;
-            this._widthIndex = other.lineWidthIndex;
+            this.sLabelContent = other.sLabelContent;
+            this.clrValue = other.clrValue;
+            this.lineStyleIndex = other.lineStyleIndex;
+            this.lineWidthIndex = other.lineWidthIndex;
         }
 
         ////项目名称(标签内容)
