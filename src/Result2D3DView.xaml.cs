@@ -183,8 +183,10 @@ namespace OBDATEC
 
         public void SaveInfo()
         {
-            // Text that is not an integer makes Convert.ToInt32 throw FormatException.
-            App.AppFile.analyResult.DisplayMaxthickness = Convert.ToInt32(this.txtLineMaxThickness.Text);
+            // Text that is not an integer keeps the previous maximum.
+            int maxThickness;
+            if (int.TryParse(this.txtLineMaxThickness.Text, out maxThickness))
+                App.AppFile.analyResult.DisplayMaxthickness = maxThickness;
         }
 
         private void UserControl_SizeChanged(object sender, SizeChangedEventArgs e)
@@ -205,10 +207,13 @@ namespace OBDATEC
         public void RefreshDraw3D()
         {
             Draw3D.data = this.data;
-            // Elevation comes from txtAlpha and azimuth from txtBeta. Non-numeric text throws
-            // FormatException.
-            Draw3D.elevation = Convert.ToSingle(this.txtAlpha.Text);
-            Draw3D.azimuth = Convert.ToSingle(this.txtBeta.Text);
+            // Elevation comes from txtAlpha and azimuth from txtBeta. Non-numeric text keeps the
+            // previous angle.
+            float angle;
+            if (float.TryParse(this.txtAlpha.Text, out angle))
+                Draw3D.elevation = angle;
+            if (float.TryParse(this.txtBeta.Text, out angle))
+                Draw3D.azimuth = angle;
             Draw3D.IsReDraw = true;
 
             SetHollowingResult();
@@ -222,7 +227,9 @@ namespace OBDATEC
 
         private void OnBtnSpinAlpha(object sender, Xceed.Wpf.Toolkit.SpinEventArgs e)
         {
-            int num = Convert.ToInt32(txtAlpha.Text);
+            int num;
+            if (!int.TryParse(txtAlpha.Text, out num))
+                return;
             // Decreasing stops at 0, while increasing has no upper bound here.
             if (e.Direction == Xceed.Wpf.Toolkit.SpinDirection.Decrease)
             {
@@ -241,7 +248,9 @@ namespace OBDATEC
 
         private void OnBtnSpinBeta(object sender, Xceed.Wpf.Toolkit.SpinEventArgs e)
         {
-            int num = Convert.ToInt32(txtBeta.Text);
+            int num;
+            if (!int.TryParse(txtBeta.Text, out num))
+                return;
             if (e.Direction == Xceed.Wpf.Toolkit.SpinDirection.Decrease)
             {
                 if (num > 0)
@@ -274,11 +283,13 @@ namespace OBDATEC
                     RefreshDraw3D();
                 }
 
-                if (this.txtLineMaxThickness.IsFocused == true)
+                int maxThickness;
+                if (this.txtLineMaxThickness.IsFocused == true && int.TryParse(this.txtLineMaxThickness.Text, out maxThickness))
                 {
                     // The new maximum is stored and the entry at LastLine, LastPoint flagged
                     // before SetGroutingModel rebuilds the data. Only the 2D view is redrawn.
-                    App.AppFile.analyResult.DisplayMaxthickness = Convert.ToInt32(this.txtLineMaxThickness.Text);
+                    // Text that is not an integer changes nothing.
+                    App.AppFile.analyResult.DisplayMaxthickness = maxThickness;
                     App.AppFile.operate[App.AppFile.LastLine, App.AppFile.LastPoint].bOprate = true;
 
                     this.data.SetGroutingModel(App.AppFile);
