@@ -153,8 +153,8 @@ namespace OBDATEC
         }
 
         /// <summary>
-        /// Enter applies only the box that holds focus. Each branch converts the raw text, and
-        /// Convert throws FormatException on empty or non-numeric text.
+        /// Enter applies only the box that holds focus. Each branch runs only when the text
+        /// parses, so empty or non-numeric text leaves the value as it was.
         /// </summary>
         protected override void OnKeyDown(KeyEventArgs e)
         {
@@ -162,26 +162,24 @@ namespace OBDATEC
             if (e.Key == Key.Enter)
             {
                 MainWindow mainWnd = System.Windows.Application.Current.MainWindow as MainWindow;
+                int value;
+                float length;
 
                 // FMax feeds the low-pass limit and FMin the high-pass limit, matching their
                 // labels.
-                if (FMax.IsFocused)
+                if (FMax.IsFocused && int.TryParse(FMax.Text, out value))
                 {
-                    int high = Convert.ToInt32(FMax.Text);
-
-                    mainWnd.SetLowPass(high);
+                    mainWnd.SetLowPass(value);
                 }
 
-                if (FMin.IsFocused)
+                if (FMin.IsFocused && int.TryParse(FMin.Text, out value))
                 {
-                    int low = Convert.ToInt32(FMin.Text);
-
-                    mainWnd.SetHighPass(low);
+                    mainWnd.SetHighPass(value);
                 }
 
-                if (SampleParaThickness.IsFocused)
+                if (SampleParaThickness.IsFocused && int.TryParse(SampleParaThickness.Text, out value))
                 {
-                    App.AppFile.analyResult.SampleParaThickness = Convert.ToInt32(SampleParaThickness.Text);
+                    App.AppFile.analyResult.SampleParaThickness = value;
 
                     // Flags the current line/point entry of operate through bOprate before the
                     // result is recomputed.
@@ -193,14 +191,16 @@ namespace OBDATEC
                     }
 
                     // Depth and diameter limits depend on thickness but are only checked while
-                    // typing, so they are pulled down to thickness - 1 here; thickness 300 with
-                    // depth 350 gives depth 299.
-                    if (Convert.ToInt32(ChannelDepth.Text) >= App.AppFile.analyResult.SampleParaThickness)
+                    // typing, so the stored values and their boxes are pulled down to
+                    // thickness - 1 here; thickness 300 with depth 350 gives depth 299.
+                    if (App.AppFile.analyResult.ChannelDepth >= App.AppFile.analyResult.SampleParaThickness)
                     {
+                        App.AppFile.analyResult.ChannelDepth = App.AppFile.analyResult.SampleParaThickness - 1;
                         ChannelDepth.Text = (App.AppFile.analyResult.SampleParaThickness - 1).ToString();
                     }
-                    if (Convert.ToInt32(ChannelDiameter.Text) >= App.AppFile.analyResult.SampleParaThickness)
+                    if (App.AppFile.analyResult.ChannelDiameter >= App.AppFile.analyResult.SampleParaThickness)
                     {
+                        App.AppFile.analyResult.ChannelDiameter = App.AppFile.analyResult.SampleParaThickness - 1;
                         ChannelDiameter.Text = (App.AppFile.analyResult.SampleParaThickness - 1).ToString();
                     }
 
@@ -208,16 +208,16 @@ namespace OBDATEC
                     App.AppFile.SetTestInfoResult(false);
                 }
 
-                if (Speed.IsFocused)
+                if (Speed.IsFocused && int.TryParse(Speed.Text, out value))
                 {
-                    SetSpeed(Convert.ToInt32(Speed.Text), mainWnd);
+                    SetSpeed(value, mainWnd);
                 }
 
-                if (ChannelLength.IsFocused)
+                if (ChannelLength.IsFocused && float.TryParse(ChannelLength.Text, out length))
                 {
                     // Same 0.01 floor as ChannelLength_LostFocus, applied to the text before
                     // parsing so the stored value matches what is shown.
-                    if (Convert.ToSingle(ChannelLength.Text) < 0.01f)
+                    if (length < 0.01f)
                     {
                         ChannelLength.Text = "0.01";
                     }
@@ -227,17 +227,17 @@ namespace OBDATEC
                     App.AppFile.SetTestInfoResult(false);
                 }
 
-                if (ChannelDepth.IsFocused)
+                if (ChannelDepth.IsFocused && int.TryParse(ChannelDepth.Text, out value))
                 {
-                    App.AppFile.analyResult.ChannelDepth = Convert.ToInt32(ChannelDepth.Text);
+                    App.AppFile.analyResult.ChannelDepth = value;
 
                     App.AppFile.operate[App.AppFile.LastLine, App.AppFile.LastPoint].bOprate = true;
                     App.AppFile.SetTestInfoResult(false);
                 }
 
-                if (ChannelDiameter.IsFocused)
+                if (ChannelDiameter.IsFocused && int.TryParse(ChannelDiameter.Text, out value))
                 {
-                    App.AppFile.analyResult.ChannelDiameter = Convert.ToInt32(ChannelDiameter.Text);
+                    App.AppFile.analyResult.ChannelDiameter = value;
                     
                     App.AppFile.operate[App.AppFile.LastLine, App.AppFile.LastPoint].bOprate = true;
 
@@ -526,11 +526,13 @@ namespace OBDATEC
         }
 
         /// <summary>
-        /// Raises values below 0.01 to 0.01 when leaving the box; empty text is left as is.
+        /// Raises values below 0.01 to 0.01 when leaving the box; empty or non-numeric text is left
+        /// as is.
         /// </summary>
         private void ChannelLength_LostFocus(object sender, RoutedEventArgs e)
         {
-            if (!string.IsNullOrEmpty(ChannelLength.Text) && Convert.ToSingle(ChannelLength.Text) < 0.01f)
+            float length;
+            if (float.TryParse(ChannelLength.Text, out length) && length < 0.01f)
             {
                 ChannelLength.Text = "0.01";
             }
