@@ -186,8 +186,8 @@ namespace OBDATEC
             WriteableBitmap binTemp = DrawImageTool.CreateWriteableBitmap((int)this.CrackWave.ActualWidth, (int)this.CrackWave.ActualHeight, 96, 96);
             // The Graphics wraps the WriteableBitmap's back buffer and is used here only to
             // measure text.
-            System.Drawing.Graphics gh = System.Drawing.Graphics.FromImage(
-                new System.Drawing.Bitmap((int)this.CrackWave.ActualWidth, (int)this.CrackWave.ActualHeight, binTemp.BackBufferStride, System.Drawing.Imaging.PixelFormat.Format24bppRgb, binTemp.BackBuffer));
+            System.Drawing.Bitmap bmp = new System.Drawing.Bitmap((int)this.CrackWave.ActualWidth, (int)this.CrackWave.ActualHeight, binTemp.BackBufferStride, System.Drawing.Imaging.PixelFormat.Format24bppRgb, binTemp.BackBuffer);
+            System.Drawing.Graphics gh = System.Drawing.Graphics.FromImage(bmp);
 
             SizeF sizeMeasure = gh.MeasureString(str, font);
 
@@ -195,17 +195,21 @@ namespace OBDATEC
             float fw = rect.Width * 0.03f;
             float fh = sizeMeasure.Height;
 
-            // Shrinks from 14 pt in 0.5 pt steps until "m/s²" fits in 3% of the usable width.
-            // Example: ActualWidth 1010 gives rect width 1000 and a 30 px limit. The final size is
-            // left in App.FileProject.fViewFontSize.
-            while (sizeMeasure.Width > fw)
+            // Shrinks from 14 pt in 0.5 pt steps until "m/s²" fits in 3% of the usable width,
+            // but not below 0.5 pt. Example: ActualWidth 1010 gives rect width 1000 and a 30 px
+            // limit. The final size is left in App.FileProject.fViewFontSize.
+            while (sizeMeasure.Width > fw && App.FileProject.fViewFontSize > 0.5f)
             {
                 App.FileProject.fViewFontSize = App.FileProject.fViewFontSize - 0.5f;
+                font.Dispose();
                 font = new System.Drawing.Font(fontFamily, App.FileProject.fViewFontSize);
                 sizeMeasure = gh.MeasureString(str, font);
             }
             fw = sizeMeasure.Width;
             fh = sizeMeasure.Height;
+            font.Dispose();
+            gh.Dispose();
+            bmp.Dispose();
 
 
 
@@ -593,9 +597,8 @@ namespace OBDATEC
                 SetSpecturmView(spectrumAnaly[i], i);
             }
 
-            // Only slots below 3 are cleared here, so with Hammers at 3 or more this loop does
-            // nothing, and slots between Hammers and MaxWaves keep whatever they last drew.
-            for (int i = Hammers; i < 3; i++)
+            // Slots from Hammers to MaxWaves are cleared, so none keeps the previous cell's data.
+            for (int i = Hammers; i < MaxWaves; i++)
             {
                 drawWave[i].waveData = null;
                 drawWave[i].IsReDraw = true;
