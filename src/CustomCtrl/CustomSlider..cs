@@ -93,9 +93,10 @@ namespace OBDATEC.CustomCtrl
                 // Maps the cursor X inside the track to a cut-off value, e.g. with a 200 px track,
                 // 50 px from its left edge gives 50/200*100000 = 25000.
                 int iPass = (int)((pt.X - WaveRect.Left) / this.WaveRect.Width * fMaxPass);          //新的高低切
-                // The high cut-off is capped at half the scale; dragging past 50000 or outside the
-                // allowed range drops the handle (PressType = -1) until the next press.
-                if (PressType == 0 && iPass <= 50000)       //高切
+                // The high cut-off stays below the low cut-off and is capped at half the scale;
+                // dragging past either or outside the allowed range drops the handle
+                // (PressType = -1) until the next press.
+                if (PressType == 0 && iPass < App.AppFile.analyResult.LowPass && iPass <= 50000)       //高切
                 {
                     window.SetHighPass(iPass);
                 }
@@ -249,11 +250,15 @@ namespace OBDATEC.CustomCtrl
 
                     g.Flush();
                     g.Dispose();
+                    brushPartten.Dispose();
+                    brushdrop.Dispose();
                 }
             }
 
             _waveBitmap.AddDirtyRect(new Int32Rect(0, 0, M, N));
             _waveBitmap.Unlock();
+            penWave.Dispose();
+            brush.Dispose();
         }
         #endregion
     }
