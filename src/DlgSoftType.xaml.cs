@@ -16,6 +16,7 @@ namespace OBDATEC
         public DlgSoftType(Window myOwner)
         {
             InitializeComponent();
+            this.Owner = myOwner;
             WindowStartupLocation = System.Windows.WindowStartupLocation.CenterScreen;
         }
 
