@@ -653,8 +653,8 @@ namespace OBDATEC.Draw
 
         /// <summary>
         /// Builds the spectrum map for the line (Direction 0) or the column (Direction 1) that
-        /// contains the last selected point. Points with no record are skipped, so fSpectrumList
-        /// can end up shorter than yNum.
+        /// contains the last selected point. Points with no record are skipped, so the map holds
+        /// one row per recorded point.
         /// </summary>
         public void SetGroutingModel(CAppFile app)//Line
         {
@@ -666,7 +666,6 @@ namespace OBDATEC.Draw
             if (app.Direction == 0) //line
             {
                 float[] RowData = null;
-                int yNum = app.projectInfo.Points;
                 int yDistance = app.projectInfo.PointDis;
                 List<float[]> fSpectrumList = new List<float[]>();
                 for (int i = 0; i < app.projectInfo.Points; i++)
@@ -682,14 +681,13 @@ namespace OBDATEC.Draw
                     }
                 }
                 SetDefault();
-                SetLineChromatogramData(RowData, yNum, yDistance,fSpectrumList);
+                SetLineChromatogramData(RowData, fSpectrumList.Count, yDistance,fSpectrumList);
                 SetType(1);
             }
 
             if (app.Direction == 1)//column
             {
                 float[] RowData = new float[SpectrumLen];
-                int yNum = app.projectInfo.Lines;
                 int yDistance = app.projectInfo.LineDis;
                 List<float[]> fSpectrumList = new List<float[]>();
                 for (int i = 0; i < app.projectInfo.Lines; i++)
@@ -705,7 +703,7 @@ namespace OBDATEC.Draw
                     }
                 }
                 SetDefault();
-                SetLineChromatogramData(RowData, yNum, yDistance, fSpectrumList);
+                SetLineChromatogramData(RowData, fSpectrumList.Count, yDistance, fSpectrumList);
                 SetType(1);
             }
         }
@@ -728,9 +726,8 @@ namespace OBDATEC.Draw
             DataY[0] = 0;
             for (int i = 1; i < data.ChromatogramSpectrumLen; i++)
             {
-                // The integer division happens first. For example, 80000 / 1024 = 78, so depth
-                // steps by 78 rather than 78.125.
-                float deep = SpectrumExpend / SpectrumLen * i;
+                // The division is done in float: 80000 / 1024 steps by 78.125, not 78.
+                float deep = (float)SpectrumExpend / SpectrumLen * i;
                 vy[i] = (float)app.analyResult.Speed / (2 * deep);
                 DataVy[i] = (float)app.analyResult.Speed / (2 * deep);
                 DataY[i] = data.DataChromatogramSep[i] / MAX;

@@ -75,8 +75,9 @@ namespace OBDATEC.Draw
 
         public bool SinglePointInterp(ref float x, ref float y)
         {
-            // Points outside [MinX, MaxX] are not extrapolated, and y is left unchanged.
-            if (x < MinX || x > MaxX)
+            // Points outside [MinX, MaxX] are not extrapolated, and y is left unchanged; nor is
+            // anything interpolated when fewer than two points were given.
+            if (GivenNum < 2 || x < MinX || x > MaxX)
                 return false;
             int low = 0;
             int high = GivenNum - 1;

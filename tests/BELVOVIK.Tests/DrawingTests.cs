@@ -1,5 +1,6 @@
 using System;
 using OBDATEC.Draw;
+using OBDATEC.Info;
 using Xunit;
 
 namespace OBDATEC.Tests
@@ -132,6 +133,41 @@ namespace OBDATEC.Tests
             float outside = 10, y = -7;
             Assert.False(curve.SinglePointInterp(ref outside, ref y));
             Assert.Equal(-7, y);
+
+            // A line with one tested point gives a one-knot spline: nothing to interpolate, even at 0.
+            Spline single = new Spline(new float[] { 50 }, new float[] { 300 }, 1);
+            float zero = 0;
+            Assert.False(single.SinglePointInterp(ref zero, ref y));
+            Assert.Equal(-7, y);
+        }
+
+        [Fact]
+        public void LineSpectrumMap_HoldsTheRecordedPointsOfTheLine()
+        {
+            // Line 1 of three points, the middle one untested; each spectrum peaks at a different bin.
+            CAppFile app = new CAppFile { LastLine = 0, LastPoint = 0, Direction = 0 };
+            app.projectInfo.Lines = 1;
+            app.projectInfo.Points = 3;
+            app.projectInfo.PointDis = 100;
+            app.analyResult.Speed = 4000;
+            app.analyResult.DisplayMaxthickness = 1000;
+            app.operate = new DataOperate[1, 3];
+            foreach (int p in new[] { 0, 2 })
+            {
+                float[] sep = new float[64];
+                for (int i = 0; i < 64; i++)
+                {
+                    sep[i] = 1f / (1 + Math.Abs(i - 10 - p));
+                }
+                Data d = new Data { ChromatogramSpectrumLen = 64, DataChromatogramSep = sep, SpectrumMaxY = 1 };
+                app.operate[0, p] = new DataOperate { datas = new System.Collections.Generic.List<Data> { d } };
+            }
+
+            ChromatogramData map = new ChromatogramData();
+            map.SetGroutingModel(app);
+            Assert.Equal(2, map.GroutingYNum);
+            Assert.True(map.CheckOK());
+            Assert.Equal(1, map.fMax);
         }
     }
 }
