@@ -172,12 +172,13 @@ namespace OBDATEC.Draw
 
         /// <summary>
         /// The export draws into the caller's bitmap with its own fixed layout: a 13 pt font, six Y
-        /// divisions and stepTime-based time ticks. The on-screen layout is not used.
+        /// divisions and stepTime-based time ticks. The on-screen layout is not used, and the control's
+        /// size, WaveRect and fXStep are not overwritten: the export's are locals.
         /// </summary>
         public void ExportAnalyseWave(ref WriteableBitmap waveBitmap, double width, double height)
         {
-            _FactualWidth = width;
-            _FactualHeight = height;
+            double _FactualWidth = width;
+            double _FactualHeight = height;
             ClearValue();
             // Exports smaller than 4 × 2 px are skipped, and waveBitmap is left as it was.
             if ((int)_FactualHeight - 1 < 1 || (int)_FactualWidth - 1 < 3)
@@ -227,7 +228,7 @@ namespace OBDATEC.Draw
                     unitRect = new RectangleF(1, 1, sizeWordMax.Width + 1, sizeWordMax.Height + 1);
                     var axisRect = new RectangleF(unitRect.Right, RectAxis.Top + size.Height, sizeMarkStr.Width + b,
                         RectAxis.Height - XWordHeight);
-                    WaveRect = new RectangleF(axisRect.Right, RectAxis.Top + size.Height,
+                    var WaveRect = new RectangleF(axisRect.Right, RectAxis.Top + size.Height,
                         RectAxis.Width - unitRect.Width - axisRect.Width - 2,
                         RectAxis.Height - b - XWordHeight * 2);
                     backBufferGraphics.DrawRectangle(myPen1, WaveRect.Left, WaveRect.Top, WaveRect.Width,
@@ -283,7 +284,7 @@ namespace OBDATEC.Draw
 
                     var interval = this.Interval;
                     var length = this.DataLen;
-                    fXStep = WaveRect.Width / (DataLen - 1);
+                    var fXStep = WaveRect.Width / (DataLen - 1);
                     fYStep = (WaveRect.Height - 2f * offsetY) / 2f;
                     var waveThick = App.FileProject.DisplaySet.WaveThin == 0 ? 1f : 0.5f;
                     var myPenWave = new Pen(
@@ -353,7 +354,7 @@ namespace OBDATEC.Draw
                             {
                                 backBufferGraphics.DrawLine(myPen1, new PointF(tempPos, WaveRect.Bottom),
                                     new PointF(tempPos, WaveRect.Bottom + count));
-                                ymaxStr = string.Format("-{0:D}", (int)index / 5 * stepTime);
+                                ymaxStr = string.Format("-{0:D}", (int)index / 5 * stepTime / m_ndividedby);
                                 sizeMarkStr = backBufferGraphics.MeasureString(ymaxStr, font);
                                 rTemp = new RectangleF(tempPos - sizeMarkStr.Width / 2, WaveRect.Bottom + count,
                                     sizeMarkStr.Width, sizeMarkStr.Height);
@@ -386,7 +387,7 @@ namespace OBDATEC.Draw
                                     new System.Drawing.PointF(tempPos, WaveRect.Bottom + count));
                                 var temp = (int)index / 5 * stepTime;
                                 // Labels are integers in us, so dividing by 1000 or 1000000 for ms
-                                // or s truncates any fraction.
+                                // or s truncates any fraction. The labels left of zero divide the same.
                                 if (iUnit == 1)
                                 {
                                     temp /= 1000;
@@ -541,8 +542,8 @@ namespace OBDATEC.Draw
                     frame.myMainView.curveStaff.SetCut(1, RightCut);
                 }
                 // When the cut would leave 5 samples or fewer between the markers, the drag ends
-                // and no redraw is requested.
-                if (RightCut - LeftCut <= 5)
+                // and no redraw is requested. No right cut (-1) leaves the whole record after LeftCut.
+                if ((RightCut < 0 ? DataLen : RightCut) - LeftCut <= 5)
                 {
                     PressType = -1;
                     return;
@@ -676,7 +677,7 @@ namespace OBDATEC.Draw
             fABSMax = myAlgorithm.GetAbsMaxValue(waveData, DataLen);
             var maxIndex = myAlgorithm.GetAbsMaxValue(waveData, DataLen);
             float orgIndex = 0;
-            if (orgData != null && App.FileProject.bOrgWave)
+            if (orgData != null && orgData.Length >= DataLen && App.FileProject.bOrgWave)
             {
                 orgIndex = myAlgorithm.GetAbsMaxValue(orgData, DataLen);
             }
@@ -956,12 +957,12 @@ namespace OBDATEC.Draw
 
             var index = 10; //先取计算x轴步长打10sa
             // index starts at 10 and drops until (index + 5) copies of the widest label fit across
-            // the plot. This keeps the time labels from overlapping on narrow controls.
+            // the plot, but not below 1. This keeps the time labels from overlapping on narrow controls.
             text = MaxTime.ToString("f2");
             while (true)
             {
                 var txtsize = backBufferGraphics.MeasureString(text, font);
-                if (txtsize.Width * (index + 5) <= WaveRect.Width)
+                if (txtsize.Width * (index + 5) <= WaveRect.Width || index == 1)
                 {
                     break;
                 }
@@ -1103,11 +1104,11 @@ namespace OBDATEC.Draw
                 var myPenWave = new Pen(
                     myAlgorithm.GetDrawColorFromMediaColor(App.FileProject.DisplaySet.WaveClr),
                     waveThick);
-                if (App.FileProject.bOrgWave)
+                if (App.FileProject.bOrgWave && orgData != null && orgData.Length >= DataLen)
                 {
                     var orgPen = new Pen(Color.LightSlateGray, 0.5f);
-                    // The original wave is read over DataLen samples, so orgData must be at least
-                    // as long as waveData when it is overlaid.
+                    // The original wave is read over DataLen samples, so it is overlaid only when
+                    // orgData is at least as long as waveData.
                     for (var sType = 1; sType < DataLen; sType++)
                     {
                         var pt1 = new PointF(RectAxis.Left + fXStep * (sType - 1),
