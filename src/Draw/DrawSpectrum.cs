@@ -297,12 +297,13 @@ namespace OBDATEC.Draw
         /// <summary>
         /// Draws an export copy into a new bitmap of the requested size. If the size is too small,
         /// the method returns before replacing the caller's bitmap, so the caller keeps whatever it
-        /// passed in.
+        /// passed in. The export's size and WaveRect are locals, so the control's own, which
+        /// OnRender and the clicks use, stay as they are.
         /// </summary>
         public void ExportAnalyseWave(ref WriteableBitmap waveBitmap, double width, double height)
         {
-            _FactualWidth = width;
-            _FactualHeight = height;
+            double _FactualWidth = width;
+            double _FactualHeight = height;
             this.ClearValue();
             // At least 2 px of height and 4 px of width are needed; anything smaller produces
             // nothing.
@@ -353,7 +354,7 @@ namespace OBDATEC.Draw
 
                     heightText = sizeText.Height;
                     //四周边界
-                    WaveRect = new System.Drawing.RectangleF(rectAxis.Width * 0.1f, rectAxis.Top + 10 + heightText, rectAxis.Width * 0.9f - 10, rectAxis.Height - 20 - heightText * 2);
+                    System.Drawing.RectangleF WaveRect = new System.Drawing.RectangleF(rectAxis.Width * 0.1f, rectAxis.Top + 10 + heightText, rectAxis.Width * 0.9f - 10, rectAxis.Height - 20 - heightText * 2);
 
                     //右上角信息小框
                     System.Drawing.RectangleF rectDisplayMsg = new System.Drawing.RectangleF(WaveRect.Left, rectAxis.Top, WaveRect.Width, 10 + heightText);
@@ -624,10 +625,11 @@ namespace OBDATEC.Draw
                             // The font size is fitted to the 100 x 24 box so long frequency values
                             // do not spill out of it.
                             float fSize = ShareElement.GetSuitableFontSize(backBufferGraphics, "微软雅黑", strValue, new System.Drawing.Rectangle((int)rectF.X, (int)rectF.Y, (int)rectF.Width, (int)rectF.Height));
-                            backBufferGraphics.DrawString(strValue,
-                                new System.Drawing.Font("微软雅黑",fSize, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Underline),
-                                new SolidBrush(System.Drawing.Color.Red),
-                                rectF, sf);
+                            using (System.Drawing.Font valueFont = new System.Drawing.Font("微软雅黑",fSize, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Underline))
+                            using (SolidBrush valueBrush = new SolidBrush(System.Drawing.Color.Red))
+                            {
+                                backBufferGraphics.DrawString(strValue, valueFont, valueBrush, rectF, sf);
+                            }
 
                         }
                     }
@@ -640,6 +642,12 @@ namespace OBDATEC.Draw
                     }
                     backBufferGraphics.Flush();
                     backBufferGraphics.Dispose();
+                    pen.Dispose();
+                    brush.Dispose();
+                    borderPen.Dispose();
+                    pen1.Dispose();
+                    font.Dispose();
+                    CursorPen.Dispose();
                 }
             }
             _waveBitmap.AddDirtyRect(new Int32Rect(0, 0, Width, Height));
@@ -826,8 +834,8 @@ namespace OBDATEC.Draw
             
             int spf = this.GetMaxSpectrumPoint();
             // A peak at bin 0 is reported as bin 1, so MaxF is never 0 Hz when the peak lies in
-            // the DC bin.
-            if (spf == 0)
+            // the DC bin; so is a spectrum with no bin above 0 (-1), never a negative MaxF.
+            if (spf <= 0)
                 spf = 1;
             int sampleLen = App.AppFile.samplePara.SampleLen;
             float fFs = (1.0f / Interval) * 1000 * 1000;
