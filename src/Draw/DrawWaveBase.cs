@@ -173,7 +173,7 @@ namespace OBDATEC.Draw
         /// <summary>
         /// The export draws into the caller's bitmap with its own fixed layout: a 13 pt font, six Y
         /// divisions and stepTime-based time ticks. The on-screen layout is not used, and the control's
-        /// size, WaveRect and fXStep are not overwritten: the export's are locals.
+        /// size and WaveRect are not overwritten: the export's are locals, as is its fXStep.
         /// </summary>
         public void ExportAnalyseWave(ref WriteableBitmap waveBitmap, double width, double height)
         {
