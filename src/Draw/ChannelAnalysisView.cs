@@ -91,10 +91,9 @@ namespace OBDATEC.Draw
         /// </summary>
         public void ExportAnalyseWave(ref WriteableBitmap waveBitmap,double width,double height)
         {
-            // This overwrites the fields OnRender uses, so the on-screen image is drawn at the
-            // tripled size until RefreshStaff resets them.
-            _FactualWidth = width * 3;
-            _FactualHeight = height * 3;
+            // Locals, so the sizes OnRender uses for the on-screen image stay as they are.
+            double _FactualWidth = width * 3;
+            double _FactualHeight = height * 3;
             // Sizes that are too small leave waveBitmap unchanged, so the caller keeps whatever it
             // passed in.
             if ((int)(_FactualHeight - 1) < 1 || (int)(_FactualWidth - 1) < 3)

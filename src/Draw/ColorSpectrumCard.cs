@@ -130,6 +130,7 @@ namespace OBDATEC.Draw
 
             if (!data.CheckOK())
             {
+                IsReDraw = false;
                 return;
             }
 
@@ -209,7 +210,7 @@ namespace OBDATEC.Draw
                             }
                             else
                             {
-                                Max = ((float)(index) * 1f * (data.fMax - data.fMin) / 5).ToString("f1");
+                                Max = (data.fMin + (float)(index) * 1f * (data.fMax - data.fMin) / 5).ToString("f1");
                             }
                             sizeF = g.MeasureString(Max, font);
                             System.Drawing.RectangleF rectFScreen = new System.Drawing.RectangleF(rectF.Right,

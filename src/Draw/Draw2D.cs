@@ -57,33 +57,34 @@ namespace OBDATEC.Draw
         }
         /// <summary>
         /// Renders the same map into a caller-supplied bitmap for export. With type 1 the picture
-        /// is drawn at twice the given size, so labels and lines come out relatively finer. This
-        /// also overwrites data._FactualWidth and _FactualHeight, which OnRender uses as the
-        /// on-screen size until the next RefreshStaff.
+        /// is drawn at twice the given size, so labels and lines come out relatively finer. The
+        /// export size is kept in locals, so data._FactualWidth and _FactualHeight, which OnRender
+        /// uses as the on-screen size, stay as they are.
         /// </summary>
         public void ExportAnalyseWave(ref WriteableBitmap waveBitmap, double width, double height,int type=0)
         {
+            double _FactualWidth = data._FactualWidth, _FactualHeight = data._FactualHeight;
             if (type == 0)
             {
-                data._FactualWidth = width;
-                data._FactualHeight = height;
+                _FactualWidth = width;
+                _FactualHeight = height;
             }
             if (type == 1)
             {
-                data._FactualWidth = width * 2;
-                data._FactualHeight = height * 2;
+                _FactualWidth = width * 2;
+                _FactualHeight = height * 2;
             }
             // Bails out before any allocation when the target is too small; for example, a height
             // under 2 or a width under 4 pixels leaves waveBitmap unchanged.
-            if ((int)(data._FactualHeight - 1) < 1 || (int)(data._FactualWidth - 1) < 3)
+            if ((int)(_FactualHeight - 1) < 1 || (int)(_FactualWidth - 1) < 3)
             {
                 return;
             }
             waveBitmap = null;
-            waveBitmap = DrawImageTool.CreateWriteableBitmap((int)(data._FactualWidth), (int)(data._FactualHeight), 96, 96);
+            waveBitmap = DrawImageTool.CreateWriteableBitmap((int)(_FactualWidth), (int)(_FactualHeight), 96, 96);
             if (waveBitmap == null) { return; }
-            int width1 = (int)(data._FactualWidth);
-            int height1 = (int)(data._FactualHeight);
+            int width1 = (int)(_FactualWidth);
+            int height1 = (int)(_FactualHeight);
             //主线
             Pen pLine = new Pen(Color.Black, 2);
             //刻度线
@@ -206,10 +207,10 @@ namespace OBDATEC.Draw
                         int iStartX = (int)distanceY;
                         // Ticks fall on about eight intervals rounded down to a multiple of 5. For
                         // example, a span of 0..400 gives 50 and ticks at 0, 50, ..., 400. A span
-                        // shorter than 40 rounds the step to 0 and the loop never ends.
+                        // shorter than 40 keeps its step under 5, at least 1, so the loop ends.
                         float fDetal = (distanceX - distanceY)/8;
                         int iDetal = (int)fDetal;
-                        iDetal = iDetal - iDetal % 5;
+                        iDetal = iDetal >= 5 ? iDetal - iDetal % 5 : Math.Max(iDetal, 1);
                         List<int> itemX = new List<int>();
                         do
                         {
@@ -294,9 +295,7 @@ namespace OBDATEC.Draw
                             }
                             else
                             {
-                                // In line view the label shows an offset from fMin rather than an
-                                // absolute thickness.
-                                str = (i * 1.0f * (data.fMax - data.fMin) / 5).ToString("f1");
+                                str = (data.fMin + i * 1.0f * (data.fMax - data.fMin) / 5).ToString("f1");
                             }
                             fSize = graphics.MeasureString(str, font);
                             rect = new System.Drawing.RectangleF(rectColor.Right, rectColor.Bottom - iColor * rectColor.Height / App.FileProject.FieldmapLength - fSize.Height/2, fSize.Width, fSize.Height);
@@ -378,7 +377,7 @@ namespace OBDATEC.Draw
             {
                 pointX = (float)point.X;
                 pointY = (float)point.Y;
-                string strX = ((point.X- rcMap.Left)/fXStep).ToString("0");
+                string strX = ((point.X- rcMap.Left)/fXStep + data.GroutingXData[0]).ToString("0");
                 string strY = (0.01*((rcMap.Bottom- point.Y) / fYStep* data.GroutingYDistance + data.GroutingYDistance)).ToString("f2");
                 strPopup = App.AppFile.Direction==0?string.Format("H:{0}mm，Y:{1}m",strX, strY):string.Format("H:{0}mm，X:{1}m", strX, strY);
                 IsReDraw = true;
@@ -410,15 +409,15 @@ namespace OBDATEC.Draw
         }
         /// <summary>
         /// This runs on the dispatcher. It takes the current actual size, skips drawing when
-        /// data.CheckOK fails, and ends by setting IsReDraw to false so the next true value counts
-        /// as a change.
+        /// data.CheckOK fails, and in both cases sets IsReDraw to false so the next true value
+        /// counts as a change.
         /// </summary>
         private void RefreshStaff()
         {
             _bsampleStatusDirty = false;
             data._FactualHeight = ActualHeight;
             data._FactualWidth = ActualWidth;
-            if (!data.CheckOK()) { return; }
+            if (!data.CheckOK()) { IsReDraw = false; return; }
             DrawWaves();
             this.InvalidateVisual();
             IsReDraw = false;
@@ -493,9 +492,8 @@ namespace OBDATEC.Draw
                             }
                             else
                             {
-                                // This has no guard for fMax equal to fMin, unlike the normal
-                                // index calculation above.
-                                int count4 = (int)(((App.AppFile.analyResult.SampleParaThickness- data.fMin) * 1.0f) / (data.fMax - data.fMin) * (App.FileProject.FieldmapLength - 1));
+                                // With fMax equal to fMin this scales against fMax alone, as _iC does.
+                                int count4 = data.fMax - data.fMin == 0 ? (int)((App.AppFile.analyResult.SampleParaThickness * 1.0f) / (data.fMax) * (App.FileProject.FieldmapLength - 1)) : (int)(((App.AppFile.analyResult.SampleParaThickness- data.fMin) * 1.0f) / (data.fMax - data.fMin) * (App.FileProject.FieldmapLength - 1));
                                 if (_iC < count4)
                                 {
                                     fAirCount += 1;
@@ -565,7 +563,7 @@ namespace OBDATEC.Draw
                         int iStartX = (int)distanceX;
                         float fDetal = (distanceY - distanceX)/8;
                         int iDetal = (int)fDetal;
-                        iDetal = iDetal - iDetal % 5;
+                        iDetal = iDetal >= 5 ? iDetal - iDetal % 5 : Math.Max(iDetal, 1);
                         List<int> itemX = new List<int>();
                         do
                         {

@@ -108,7 +108,7 @@ namespace OBDATEC.Draw
             _bsampleStatusDirty = false;
             data._FactualHeight = ActualHeight;
             data._FactualWidth = ActualWidth;
-            if (!data.CheckOK()) { return; }
+            if (!data.CheckOK()) { IsReDraw = false; return; }
             DrawWaves();
             this.InvalidateVisual();
             IsReDraw = false;

@@ -114,6 +114,10 @@ namespace OBDATEC.Draw
         /// <param name="type">0：后期 1：前期</param>
         public void ExportAnalyseWave(ref WriteableBitmap waveBitmap, double width, double height, CAppFile app, int type = 0)
         {
+            // Locals, so the on-screen geometry that MouseClick and OnRender use stays as it is.
+            double _FactualWidth = this._FactualWidth, _FactualHeight = this._FactualHeight;
+            System.Drawing.RectangleF WaveRect;
+            float fXStep, fYStep, fStep;
             // Type 1 draws at twice the given size, giving a higher-resolution image. Type 0 uses
             // the size as given.
             if (type == 0)
@@ -177,10 +181,11 @@ namespace OBDATEC.Draw
                     SizeF strSize = g.MeasureString(str, font);                                 //字符Size
                     float wordWith = staffRect.Width * 0.1f;
                     float wordHeight = strSize.Height;
-                    // The font shrinks in 0.5 pt steps until "0.00" fits in a tenth of the width.
+                    // The font shrinks in 0.5 pt steps, not below 1 pt, until "0.00" fits in a
+                    // tenth of the width.
                     // The resulting text height sets every margin of the grid. For example, at a
                     // width of 400 the label must be at most 40 px wide.
-                    while (strSize.Width > wordWith)                                            //动态调整字符大小
+                    while (strSize.Width > wordWith && m_fontSize > 1)                                            //动态调整字符大小
                     {
                         m_fontSize -= 0.5f;
                         font = new System.Drawing.Font("微软雅黑", m_fontSize);                 //微软雅黑字体
@@ -773,7 +778,7 @@ namespace OBDATEC.Draw
                     SizeF strSize = g.MeasureString(str, font);                                 //字符Size
                     float wordWith = staffRect.Width * 0.1f;
                     float wordHeight = strSize.Height;
-                    while (strSize.Width > wordWith)                                            //动态调整字符大小
+                    while (strSize.Width > wordWith && m_fontSize > 1)                                            //动态调整字符大小
                     {
                         m_fontSize -= 0.5f;
                         font = new System.Drawing.Font("微软雅黑", m_fontSize);                 //微软雅黑字体
