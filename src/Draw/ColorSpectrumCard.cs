@@ -196,6 +196,7 @@ namespace OBDATEC.Draw
                         }
                         System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(color);
                         g.FillRectangle(brush, rectF1);
+                        brush.Dispose();
 
                         if (i == 0 || (i + 1) % (ReduceRed) == 0)
                         {
@@ -222,6 +223,7 @@ namespace OBDATEC.Draw
 
                     g.Flush();
                     g.Dispose();
+                    font.Dispose();
                 }
             }
 
@@ -230,6 +232,7 @@ namespace OBDATEC.Draw
             _waveBitmap.AddDirtyRect(new Int32Rect(0, 0, bitMapWidth, bitMapHeight));
 
             _waveBitmap.Unlock();
+            _gridPen.Dispose(); my.Dispose();
         }
     }
 }

@@ -620,6 +620,7 @@ namespace OBDATEC.Draw
                             graphics.FillRectangle(sbDraw, rcPopup);
                             rect = new System.Drawing.RectangleF(pointX +2, pointY - strSize.Height - 2, strSize.Width + 4, strSize.Height + 4);
                             graphics.DrawString(strPopup, font, sbLine, rect);
+                            sbDraw.Dispose();
                         }
 
                     }
@@ -628,6 +629,7 @@ namespace OBDATEC.Draw
                         #endregion
                     graphics.Flush();
                     graphics.Dispose();
+                    bmp1.Dispose(); font.Dispose(); penL.Dispose();
                 }
 
             }
@@ -635,6 +637,7 @@ namespace OBDATEC.Draw
             _waveBitmap.AddDirtyRect(new Int32Rect(0, 0, width, height));
             //解锁
             _waveBitmap.Unlock();
+            pLine.Dispose(); sbLine.Dispose();
            
         }
 

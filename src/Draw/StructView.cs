@@ -781,6 +781,7 @@ namespace OBDATEC.Draw
                     while (strSize.Width > wordWith && m_fontSize > 1)                                            //动态调整字符大小
                     {
                         m_fontSize -= 0.5f;
+                        font.Dispose();
                         font = new System.Drawing.Font("微软雅黑", m_fontSize);                 //微软雅黑字体
                         strSize = g.MeasureString(str, font);
                     }
@@ -1006,6 +1007,8 @@ namespace OBDATEC.Draw
                     #endregion
                     g.Flush();
                     g.Dispose();
+                    font.Dispose(); f.Dispose(); p.Dispose(); lineRedPen.Dispose(); dashPen.Dispose(); stringFormat.Dispose();
+                    brushblue.Dispose(); brushred.Dispose(); brushwhite.Dispose(); brushgreen.Dispose();
                 }
             }
 
@@ -1013,6 +1016,7 @@ namespace OBDATEC.Draw
 
             //解除写入锁
             _waveBitmap.Unlock();
+            pen.Dispose(); blackbrush.Dispose();
         }
 
         #endregion

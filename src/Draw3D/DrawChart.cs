@@ -150,10 +150,12 @@ namespace OBDATEC.Draw3D
                     pts[2] = new PointF(data[ti + 1, j + 1].X, data[ti + 1, j + 1].Y);
                     pts[3] = new PointF(data[ti + 1, j].X, data[ti + 1, j].Y);
                     // Each quad takes its colour from its first corner only.
+                    sb.Dispose();
                     sb = new SolidBrush(AddColor(data[ti, j], this.data.fMin, this.data.fMax));
                     g.FillPolygon(sb, pts);
                 }
             }
+            sb.Dispose(); pen.Dispose();
         }
 
 
