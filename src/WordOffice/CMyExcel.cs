@@ -176,8 +176,8 @@ namespace OBDATEC.WordOffice
                 // LastPoint 2 give "1-3".
                 book.Worksheets[0].Name = (App.AppFile.LastLine + 1).ToString() + "-" + (App.AppFile.LastPoint + 1).ToString();
                 FillExcel(book.Worksheets[0], App.AppFile.LastLine, App.AppFile.LastPoint);
+                book.Save(_strExcelPath, Aspose.Cells.SaveFormat.Xlsx);
             }
-            book.Save(_strExcelPath, Aspose.Cells.SaveFormat.Xlsx);
         }
 
         public void DoCountInfo()

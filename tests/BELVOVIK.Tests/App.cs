@@ -21,6 +21,7 @@ namespace OBDATEC
         public string fileSuffixName;
         public SoftType softType;
         public List<string> Equepment = new List<string>();
+        public List<string> CheckBase = new List<string>();
         public List<string> Level = new List<string>();
         public SystemSet SystemSet = new SystemSet();
         public bool bCut;

@@ -1,4 +1,5 @@
 using OBDATEC;
+using OBDATEC.WordOffice;
 using Xunit;
 
 namespace OBDATEC.Tests
@@ -27,6 +28,13 @@ namespace OBDATEC.Tests
             Assert.Equal(first, firstBlank.Length);
             Assert.Equal(second, secondBlank.Length);
             Assert.Equal("", firstBlank.Trim());
+        }
+
+        // Excel export saved with no workbook (before CreateExcel): nothing to write, no throw.
+        [Fact]
+        public void SaveExcelWithoutWorkbookWritesNothing()
+        {
+            new CMyExcel().SaveExcel();
         }
     }
 }
