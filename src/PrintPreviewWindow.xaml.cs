@@ -101,6 +101,14 @@ namespace OBDATEC {
 			//转换为FlowDocument
 			m_doc=PrintPreviewWindow.LoadDocumentAndRender(strTmplName,data,renderer);
 
+            // The rendered document, with header and footer, is written as XPS for LoadXps to show.
+            m_ms = new MemoryStream();
+            Package docPackage = Package.Open(m_ms, FileMode.Create, FileAccess.ReadWrite);
+            XpsDocument docXps = new XpsDocument(docPackage);
+            XpsDocument.CreateXpsDocumentWriter(docXps).Write(GetPaginator(m_doc));
+            docXps.Close();
+            docPackage.Close();
+
 			//页面有一定的延迟
             this.Dispatcher.BeginInvoke(new LoadXpsMethod(LoadXps), DispatcherPriority.ApplicationIdle);
 		}
@@ -123,8 +131,8 @@ namespace OBDATEC {
 
         //加载Xps文档
        public void LoadXps() {
-            // m_ms is only set by the MemoryStream constructor; the template constructor leaves it
-            // null for this call.
+            // m_ms is the stream given to the MemoryStream constructor, or the XPS the template
+            // constructor wrote.
             Package package = Package.Open(m_ms, FileMode.Open,FileAccess.ReadWrite);
             Uri   uriInMemoryDocument = new Uri("pack://InMemoryDocument.xps");
 
@@ -139,6 +147,8 @@ namespace OBDATEC {
             docViewer.Document = xpsDocumentUsingPackageAPI.GetFixedDocumentSequence();
 
             xpsDocumentUsingPackageAPI.Close();
+            // The viewer reads the package while it shows it; it is released with the window.
+            Closed += delegate { PackageStore.RemovePackage(uriInMemoryDocument); package.Close(); };
         }
 	}
 }
