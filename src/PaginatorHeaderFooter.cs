@@ -93,7 +93,7 @@ namespace OBDATEC {
                 }
             }
 
-            if (App.PrintPageInfo.IsCheckFoot) {
+            if (App.PrintPageInfo.IsCheckFoot && App.PrintPageInfo.FootContent!=null) {
                 vfootPage = new DrawingVisual(); //DrawingVisual用于呈现矢量图形
                 using (DrawingContext dc = vfootPage.RenderOpen()) {
                     FlowDirection direction = (App.PrintPageInfo.FootPosIndex == 2) ? FlowDirection.RightToLeft : FlowDirection.LeftToRight;
@@ -126,7 +126,7 @@ namespace OBDATEC {
             cv.Children.Add(childvisual);
 
             // The visuals are added only when the same flag that created them is set, so none of
-            // the added ones is null, except the header when HeadContent is null.
+            // the added ones is null, except the header or footer when its text is null.
             if (App.PrintPageInfo.IsCheckHead) {
                 cv.Children.Add(vheadPage);
             }
@@ -200,13 +200,12 @@ namespace OBDATEC {
         }
 
         private string GetPageNumberText(int pagenumber) {
-            // Arabic numbering adds StartPageNum; Roman numbering uses the raw page number without
-            // it.
+            // Both Arabic and Roman numbering add StartPageNum.
             int nTmp = App.PrintPageInfo.StartPageNum + pagenumber;
             if (App.PrintPageInfo.PageNumType == 0) {
                 return nTmp.ToString();
             }
-            return ShareElement.DecToRoman(pagenumber);
+            return ShareElement.DecToRoman(nTmp);
         }
     }
 }
