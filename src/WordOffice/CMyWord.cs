@@ -202,9 +202,9 @@ namespace OBDATEC.WordOffice
             doc.Save(fileName, SaveFormat.Doc);
             builder = null;
             doc = null;
-            // The save record reads App.AppFile for the instrument type but App.ExportApp for the
-            // names, which is the last file opened in the loop.
-            string instru = App.FileProject.Equepment[App.AppFile.analyResult.InstrumentType];
+            // The save record reads App.ExportApp, the last file opened in the loop, for the
+            // instrument type and the names.
+            string instru = App.FileProject.Equepment[App.ExportApp.analyResult.InstrumentType];
             string strname = App.ExportApp.analyResult.StrProName;
             string itemname = App.ExportApp.analyResult.ItemName;
             if (orignalPath == null)
@@ -1068,7 +1068,8 @@ namespace OBDATEC.WordOffice
             {
                 imageCnt = 2 ;
             }
-            for (int i = 0; i < imageCnt; i++)
+            // Types 1 and 2 save no picture file, so only the pictures in the list are inserted.
+            for (int i = 0; i < imageCnt && i < filePicList.Count; i++)
             {
                 string tempStr = filePicList[i];
                 builder.InsertImage(tempStr, RelativeHorizontalPosition.LeftMargin, 1, RelativeVerticalPosition.TopMargin, 1, shapeW, shapeH, WrapType.Inline);
@@ -1243,9 +1244,12 @@ namespace OBDATEC.WordOffice
             if (App.FileProject.softType == SoftType.Grouting)
             {
                 ChannelwriteableBitmap = null;
-                var ucChannelAnalysisView = new ChannelAnalysisView();
-                ucChannelAnalysisView.SetSuspiciousPoint(App.ExportApp);
-                ucChannelAnalysisView.ExportAnalyseWave(ref ChannelwriteableBitmap, 490, 60);
+                if (App.PrintContentSetting.GraphTableItems[tempOffset].IsChecked)
+                {
+                    var ucChannelAnalysisView = new ChannelAnalysisView();
+                    ucChannelAnalysisView.SetSuspiciousPoint(App.ExportApp);
+                    ucChannelAnalysisView.ExportAnalyseWave(ref ChannelwriteableBitmap, 490, 60);
+                }
                 tempOffset += 1;
             }
             XDistanceThickList = new List<WriteableBitmap>();
