@@ -130,6 +130,8 @@ namespace OBDATEC.WordOffice
             cell[row, 2].PutValue(App.AppFile.analyResult.Thickness);
             row++;
             cell[row, 0].PutValue("波速(m/s)");
+            for (int k = 0; k < App.AppFile.operate[line, point].datas.Count; k++)
+                cell[row, 2 + k].PutValue(App.AppFile.operate[line, point].datas[k].Speed);
             row++;
             cell[row, 0].PutValue("采样间隔(μs)");
             cell[row, 1].PutValue((float)App.AppFile.samplePara.Inteval);
