@@ -194,13 +194,18 @@ namespace OBDATEC.Draw
                     g.DrawLine(mypen, new System.Drawing.PointF(rectT.Left, rectT.Bottom - rectT.Height * 0.3f), new System.Drawing.PointF(rectT.Right, rectT.Bottom - rectT.Height * 0.3f));
                     g.DrawLine(mypen, new System.Drawing.PointF(rectT.Left, rectT.Top + rectT.Height / 2), new System.Drawing.PointF(rectT.Right, rectT.Top + rectT.Height / 2));
                     g.Flush();
-                    font.Dispose(); mybrush1.Dispose(); mybrush2.Dispose();
+                    font.Dispose();
+                    mybrush1.Dispose();
+                    mybrush2.Dispose();
                 }
             }
             // The whole image is marked dirty so WPF re-uploads the back buffer before Unlock.
             waveBitmap.AddDirtyRect(new Int32Rect(0, 0, sizeX, sizeY));
             waveBitmap.Unlock();
-            mypen.Dispose(); mybrush.Dispose(); mybrushl.Dispose(); mybrushw.Dispose();
+            mypen.Dispose();
+            mybrush.Dispose();
+            mybrushl.Dispose();
+            mybrushw.Dispose();
         }
       
         #endregion
@@ -364,12 +369,17 @@ namespace OBDATEC.Draw
                     g.DrawLine(mypen, new System.Drawing.PointF(rectT.Left, rectT.Bottom - rectT.Height * 0.3f), new System.Drawing.PointF(rectT.Right, rectT.Bottom - rectT.Height * 0.3f));
                     g.DrawLine(mypen, new System.Drawing.PointF(rectT.Left, rectT.Top + rectT.Height / 2), new System.Drawing.PointF(rectT.Right, rectT.Top + rectT.Height / 2));
                     g.Flush();
-                    font.Dispose(); mybrush1.Dispose(); mybrush2.Dispose();
+                    font.Dispose();
+                    mybrush1.Dispose();
+                    mybrush2.Dispose();
                 }
             }
             _waveBitmap.AddDirtyRect(new Int32Rect(0, 0, sizeX, sizeY));
             _waveBitmap.Unlock();
-            mypen.Dispose(); mybrush.Dispose(); mybrushl.Dispose(); mybrushw.Dispose();
+            mypen.Dispose();
+            mybrush.Dispose();
+            mybrushl.Dispose();
+            mybrushw.Dispose();
         }
         /// <summary>
         /// 设置疑点

@@ -232,7 +232,8 @@ namespace OBDATEC.Draw
             _waveBitmap.AddDirtyRect(new Int32Rect(0, 0, bitMapWidth, bitMapHeight));
 
             _waveBitmap.Unlock();
-            _gridPen.Dispose(); my.Dispose();
+            _gridPen.Dispose();
+            my.Dispose();
         }
     }
 }

@@ -629,7 +629,9 @@ namespace OBDATEC.Draw
                         #endregion
                     graphics.Flush();
                     graphics.Dispose();
-                    bmp1.Dispose(); font.Dispose(); penL.Dispose();
+                    bmp1.Dispose();
+                    font.Dispose();
+                    penL.Dispose();
                 }
 
             }
@@ -637,7 +639,8 @@ namespace OBDATEC.Draw
             _waveBitmap.AddDirtyRect(new Int32Rect(0, 0, width, height));
             //解锁
             _waveBitmap.Unlock();
-            pLine.Dispose(); sbLine.Dispose();
+            pLine.Dispose();
+            sbLine.Dispose();
            
         }
 

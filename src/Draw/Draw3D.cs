@@ -197,7 +197,8 @@ namespace OBDATEC.Draw
             _waveBitmap.AddDirtyRect(new Int32Rect(0, 0, width, height));
             //解锁
             _waveBitmap.Unlock();
-            pLine.Dispose(); sbLine.Dispose();
+            pLine.Dispose();
+            sbLine.Dispose();
 
         }
 

@@ -1007,8 +1007,16 @@ namespace OBDATEC.Draw
                     #endregion
                     g.Flush();
                     g.Dispose();
-                    font.Dispose(); f.Dispose(); p.Dispose(); lineRedPen.Dispose(); dashPen.Dispose(); stringFormat.Dispose();
-                    brushblue.Dispose(); brushred.Dispose(); brushwhite.Dispose(); brushgreen.Dispose();
+                    font.Dispose();
+                    f.Dispose();
+                    p.Dispose();
+                    lineRedPen.Dispose();
+                    dashPen.Dispose();
+                    stringFormat.Dispose();
+                    brushblue.Dispose();
+                    brushred.Dispose();
+                    brushwhite.Dispose();
+                    brushgreen.Dispose();
                 }
             }
 
@@ -1016,7 +1024,8 @@ namespace OBDATEC.Draw
 
             //解除写入锁
             _waveBitmap.Unlock();
-            pen.Dispose(); blackbrush.Dispose();
+            pen.Dispose();
+            blackbrush.Dispose();
         }
 
         #endregion

@@ -155,7 +155,8 @@ namespace OBDATEC.Draw3D
                     g.FillPolygon(sb, pts);
                 }
             }
-            sb.Dispose(); pen.Dispose();
+            sb.Dispose();
+            pen.Dispose();
         }
 
 
