@@ -18,15 +18,15 @@ namespace OBDATEC
         string _checkResult;
         string _strPath;
 
-        public FilesInfo(Boolean v1, int v2, string v3, string v4, string v5, string v6, string v7, string path)
+        public FilesInfo(Boolean checkData, int no, string name, string structureNo, string checkRangeNo, string checkDay, string checkResult, string path)
         {
-            this.CheckData = v1;
-            this.NO = v2;
-            this.Name = v3;
-            this.StructureNo = v4;
-            this.CheckRangeNo = v5;
-            this.CheckDay = v6;
-            this.CheckResult = v7;
+            this.CheckData = checkData;
+            this.NO = no;
+            this.Name = name;
+            this.StructureNo = structureNo;
+            this.CheckRangeNo = checkRangeNo;
+            this.CheckDay = checkDay;
+            this.CheckResult = checkResult;
             this.StrPath = path;
         }
 
