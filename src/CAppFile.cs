@@ -1143,10 +1143,7 @@ namespace OBDATEC
                     var byMark = ShareElement.memcpy(buffer, iPos, 4);
                     string sMark = Byte2string(byMark, 4);
                     iPos = iPos + 4;
-                    const string sMarkSingle = SingleMark;
-                    const string sMarkDouble = DoubleMark;
-                    const string sMarkCrack = CrackMark;
-                    if (sMark == sMarkSingle)
+                    if (sMark == SingleMark)
                     {
                         //取额外波形数组的长度
                         int iSpareCount = BitConverter.ToInt32(buffer, iPos);
@@ -1171,7 +1168,7 @@ namespace OBDATEC
                         }
 
                     }
-                    else if (sMark == sMarkDouble)
+                    else if (sMark == DoubleMark)
                     {
                         //取额外波形数组的长度
                         int iSpareCount = BitConverter.ToInt32(buffer, iPos);
