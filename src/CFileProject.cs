@@ -540,14 +540,14 @@ namespace OBDATEC
 			// Only the opened file's own folder is scanned; subfolders are not searched, and the
 			// folder is taken as everything before the last backslash of OpenFile.
 			string[] temp = Directory.GetFiles(curPath);
-			int FilePathTemp = 0;
+			int fileCount = 0;
 			//根据后缀过滤 记录文件数，得到Buffer
 			for (int i = 0; i < temp.Length; i++)
 			{
 				string extern_name = string.Empty;
 				string strTemp = string.Empty;
-				int dotLoc = temp[i].LastIndexOf("\\");
-				strTemp = temp[i].Remove(0, dotLoc + 1);
+				int slashLoc = temp[i].LastIndexOf("\\");
+				strTemp = temp[i].Remove(0, slashLoc + 1);
 				// The extension is whatever follows the last dot; a name with no dot yields the
 				// whole name, which then matches only if it equals the suffix.
 				extern_name = strTemp.Remove(0, strTemp.LastIndexOf('.') + 1);
@@ -558,7 +558,7 @@ namespace OBDATEC
 					// Matching entries are cut down to the bare file name; non-matching ones
 					// become null and are dropped when the array is compacted below.
 					temp[i] = strTemp;
-					FilePathTemp += 1;
+					fileCount += 1;
 				}
 				else
 				{
@@ -566,7 +566,7 @@ namespace OBDATEC
 				}
 			}
 			//当前文件位置小于等于0，即当前文件下无可识别文件
-			if (FilePathTemp <= 0)
+			if (fileCount <= 0)
 				return false;
 			//判断是否存在当前文件夹下
 			if (!FileDocumentPath.Contains(curPath)) //项目内容不存在
@@ -574,7 +574,7 @@ namespace OBDATEC
 			// The folder may already be in the list from an earlier open, so its position is
 			// looked up again rather than assumed to be the last one.
 			FileOpenDocumentIndex = FileDocumentPath.IndexOf(curPath) + 1; //可能之前文件中已处理过，直接获取文件索引值
-			string[] file = new string[FilePathTemp];
+			string[] file = new string[fileCount];
 			int num = 0;
 			for (int i = 0; i < temp.Length; i++)
 			{
