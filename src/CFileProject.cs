@@ -391,10 +391,10 @@ namespace OBDATEC
 			//保留文件名
 			if (FileDocumentPath.Count > 0)
 			{
-				string ProName = string.Empty;
+				string openFileName = string.Empty;
 				if (FileOpenDocumentIndex > 0 && FileOpenIndex > 0)
 				{
-					ProName = FilePath[FileOpenDocumentIndex - 1][FileOpenIndex - 1];
+					openFileName = FilePath[FileOpenDocumentIndex - 1][FileOpenIndex - 1];
 				}
 				for (int i = 0; i < FilePath.Count; i++)
 				{
@@ -417,7 +417,7 @@ namespace OBDATEC
 				//寻找FileOpenIndex
 				for (int i = 0; i < FilePath[FileOpenDocumentIndex - 1].Length; i++)
 				{
-					if (ProName.CompareTo(FilePath[FileOpenDocumentIndex - 1][i]) == 0)
+					if (openFileName.CompareTo(FilePath[FileOpenDocumentIndex - 1][i]) == 0)
 					{
 						FileOpenIndex = i + 1;
 					}
@@ -451,10 +451,10 @@ namespace OBDATEC
 				}
 
 				//临时变量
-				string ProName = string.Empty;
+				string openFileName = string.Empty;
 				if (FileOpenDocumentIndex > 0 && FileOpenIndex > 0)
 				{
-					ProName = FilePath[FileOpenDocumentIndex - 1][FileOpenIndex - 1];
+					openFileName = FilePath[FileOpenDocumentIndex - 1][FileOpenIndex - 1];
 				}
 				//对于每个测试文件
 				for (int i = 0; i < FilePath.Count; i++)
@@ -491,7 +491,7 @@ namespace OBDATEC
 				//寻找FileOpenIndex
 				for (int i = 0; i < FilePath[FileOpenDocumentIndex - 1].Length; i++)
 				{
-					if (ProName.CompareTo(FilePath[FileOpenDocumentIndex - 1][i]) == 0)
+					if (openFileName.CompareTo(FilePath[FileOpenDocumentIndex - 1][i]) == 0)
 					{
 						FileOpenIndex = i + 1;
 					}
