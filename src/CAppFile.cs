@@ -741,8 +741,8 @@ namespace OBDATEC
                 data.Exp = 1;
                 operate[line, point].Inteval = samplePara.Inteval;
                 data.SpectrumExpend = 80000;
-                float interval = 1000000 / samplePara.Inteval / data.Exp;
-                data.SpectrumLen = (int)((data.SpectrumExpend / interval) * samplePara.SampleLen);
+                float sampleRate = 1000000 / samplePara.Inteval / data.Exp;
+                data.SpectrumLen = (int)((data.SpectrumExpend / sampleRate) * samplePara.SampleLen);
                 data.DataSep = new float[data.SpectrumLen];
                 if (wave == 0)
                 {

@@ -163,8 +163,8 @@ namespace OBDATEC.Info
             {
                 datas[index].IndexSpecturm = GetMaxSpectrumPoint(index);
             }
-            float interval = 1.0f / Inteval * 1000f * 1000f;
-            float fF = Math.Max(datas[index].IndexSpecturm, 1) * 1f / SampleLen * interval;
+            float sampleRate = 1.0f / Inteval * 1000f * 1000f;
+            float fF = Math.Max(datas[index].IndexSpecturm, 1) * 1f / SampleLen * sampleRate;
 
             // Report mode takes the wave speed from ExportApp instead of AppFile.
             if (!App.IsReportMode)
@@ -227,12 +227,12 @@ namespace OBDATEC.Info
         /// </summary>
         public void CalSpectrumData(int index)
         {
-            float interval = 1e6f / Inteval;
-            datas[index].SpectrumLen = (int)(datas[index].SpectrumExpend / interval * SampleLen);      
+            float sampleRate = 1e6f / Inteval;
+            datas[index].SpectrumLen = (int)(datas[index].SpectrumExpend / sampleRate * SampleLen);      
             
             datas[index].DataSep = new float[datas[index].SpectrumLen];
 
-            datas[index].ChromatogramSpectrumLen = (int)(80000f / interval * SampleLen);
+            datas[index].ChromatogramSpectrumLen = (int)(80000f / sampleRate * SampleLen);
             datas[index].DataChromatogramSep = new float[datas[index].ChromatogramSpectrumLen];
 
             float[] buffIm = new float[SampleLen];
