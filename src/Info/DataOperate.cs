@@ -405,8 +405,8 @@ namespace OBDATEC.Info
             {
                 float[] data = new float[SampleLen * 2];
                 float[] data2 = new float[SampleLen * 2];
-                int half = 0;
-                int half2 = 0;
+                int peak = 0;
+                int filteredPeak = 0;
                 float max;
                 int start2, end2;
                 max = Math.Abs(datas[index].WaveData[0]);
@@ -415,7 +415,7 @@ namespace OBDATEC.Info
                     if (Math.Abs(datas[index].WaveData[i]) > max)
                     {
                         max = Math.Abs(datas[index].WaveData[i]);
-                        half = i;
+                        peak = i;
                     }
                 }
                 // The low-pass cutoff is kept at 1 or more.
@@ -464,8 +464,8 @@ namespace OBDATEC.Info
                 }
 
                 // The search window is clamped to the record.
-                start2 = half - 200;
-                end2 = half + 200;
+                start2 = peak - 200;
+                end2 = peak + 200;
                 if (start2 < 0)
                 {
                     start2 = 0;
@@ -477,7 +477,7 @@ namespace OBDATEC.Info
 
                 // The sign of the original peak decides whether to look for the largest or the
                 // smallest filtered value.
-                if (datas[index].WaveData[half] >= 0.0f)
+                if (datas[index].WaveData[peak] >= 0.0f)
                 {
                     max = datas[index].WaveData[0];
                     for (int i = start2; i < end2; i++)
@@ -485,7 +485,7 @@ namespace OBDATEC.Info
                         if (datas[index].WaveData[i] > max)
                         {
                             max = datas[index].WaveData[i];
-                            half2 = i;
+                            filteredPeak = i;
                         }
                     }
                 }
@@ -497,11 +497,11 @@ namespace OBDATEC.Info
                         if (datas[index].WaveData[i] < max)
                         {
                             max = datas[index].WaveData[i];
-                            half2 = i;
+                            filteredPeak = i;
                         }
                     }
                 }
-                FilterRevise(datas[index].WaveData, SampleLen, half, half2);
+                FilterRevise(datas[index].WaveData, SampleLen, peak, filteredPeak);
                 data = null;
                 data2 = null;
             }          
