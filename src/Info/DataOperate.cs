@@ -630,7 +630,7 @@ namespace OBDATEC.Info
         /// from lastpoint on are multiplied by iExp. With iExp 4 over 0 to 1023, sample 511 is
         /// multiplied by exp(ln 4 * 512 / 1024) = 2.
         /// </summary>
-        void ExpAmplify(float[] d1, int len, int firstpoint, int lastpoint, int iExp)
+        void ExpAmplify(float[] data, int len, int firstpoint, int lastpoint, int iExp)
         {
             if (iExp <= 1) return;
             if (lastpoint <= firstpoint) return;
@@ -640,13 +640,13 @@ namespace OBDATEC.Info
             for (int i = firstpoint; i < lastpoint; i++)
             {
                 int m = i - firstpoint + 1;
-                float x1 = (float)Math.Exp(index * m);
-                d1[i] = d1[i] * x1;
+                float gain = (float)Math.Exp(index * m);
+                data[i] = data[i] * gain;
             }
 
             for (int i = lastpoint; i < len; i++)
             {
-                d1[i] = d1[i] * iExp;
+                data[i] = data[i] * iExp;
             }
         }
         private void Burg(int order, float fStep, int max)
