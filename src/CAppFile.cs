@@ -929,10 +929,10 @@ namespace OBDATEC
             index += 4;
             analyResult.ChannelDiameter = BitConverter.ToInt32(buff, index);
             index += 4;
-            int temp = BitConverter.ToInt32(buff, index);
-            if (temp != 0)
+            int displayMaxthickness = BitConverter.ToInt32(buff, index);
+            if (displayMaxthickness != 0)
             {
-                analyResult.DisplayMaxthickness = temp;
+                analyResult.DisplayMaxthickness = displayMaxthickness;
             }
             index += 4;
             index += 124;
