@@ -279,7 +279,7 @@ namespace OBDATEC
             // 1. A fraction below the threshold, including any negative value, gives 0. The
             // multiplier is a double, so a residue such as 4e-16 cannot overflow it.
             double dw = dvalue - (int)dvalue;
-            if (dw < 1.401298464324817E-45)
+            if (dw < float.Epsilon)
                 return 0;
             int k = 0, j = 0;
             double i = 1;
