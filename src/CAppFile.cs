@@ -186,9 +186,8 @@ namespace OBDATEC
 
         static string Byte2string(byte[] b, int len)
         {
-            string ds = Encoding.GetEncoding("gb2312").GetString(b, 0,
+            return Encoding.GetEncoding("gb2312").GetString(b, 0,
                      len).Replace('\0', ' ').Trim();
-            return ds;
         }
 
         /// <summary>

@@ -185,8 +185,7 @@ namespace OBDATEC
 
         public string GenerateNewVersion()
         {
-            string str = "IXREMEX-PST-" + myAppVersionInfo.AppVersion + "-" + myAppVersionInfo.AppVersionDate;
-            return str;
+            return "IXREMEX-PST-" + myAppVersionInfo.AppVersion + "-" + myAppVersionInfo.AppVersionDate;
         }
 
         public void Default()

@@ -250,26 +250,19 @@ namespace OBDATEC
         {
             // Steps of 5 from C15: C15 gives 0 and C30 gives 3. Integer division truncates, so
             // grades between steps map to the step below.
-            int iValue = (ConcreteGrade - 15) / 5;
-            return iValue;
+            return (ConcreteGrade - 15) / 5;
         }
 
         public static int IndexToConreteGrade(int nIndex)
         {
             // Inverse for exact steps: index 3 gives C30.
-            int iValue = nIndex * 5 + 15;
-            return iValue;
+            return nIndex * 5 + 15;
         }
 
         public static System.Drawing.Color ConvertClr(System.Windows.Media.Color _clr)
         {
-            byte R, B, G;
-            R = _clr.R;
-            B = _clr.B;
-            G = _clr.G;
             // FromArgb takes alpha, red, green, blue in that order; alpha is carried over.
-            System.Drawing.Color resultClr = System.Drawing.Color.FromArgb(_clr.A, R, G, B);
-            return resultClr;
+            return System.Drawing.Color.FromArgb(_clr.A, _clr.R, _clr.G, _clr.B);
         }
 
         //求小数点后面的位数
