@@ -275,7 +275,6 @@ namespace OBDATEC.Info
             // This must run after DataSep is filled, because it may search DataSep for the peak.
             SetSpecturmValue(index);
             datas[index].SpectrumMaxY = myAlgorithm.GetAbsMaxValue(buffRe, SampleLen);
-            float fMax = myAlgorithm.GetAbsMaxValue(datas[index].DataChromatogramSep, datas[index].ChromatogramSpectrumLen);
 
 
         }
