@@ -12,7 +12,7 @@ namespace OBDATEC.Info.FileIET
         private int proInfo;
         private int samplePara;
         private int channelPara;
-        private int SampleData;
+        private int sampleData;
         private int analyResult;
 
         public int ProInfoPos
@@ -33,8 +33,8 @@ namespace OBDATEC.Info.FileIET
 
         public int SampleDataPos
         {
-            get { return this.SampleData; }
-            set { this.SampleData = value; }
+            get { return this.sampleData; }
+            set { this.sampleData = value; }
         }
 
         public int AnalyResultPos
