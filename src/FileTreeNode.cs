@@ -72,21 +72,21 @@ namespace OBDATEC {
         public override bool Equals(object obj) {
 
             bool ret = false;
-            FileTreeNode arr = obj as FileTreeNode;
-            if (arr == null) {
+            FileTreeNode other = obj as FileTreeNode;
+            if (other == null) {
                 return ret;
             }
-            if (arr.Name == Name &&
-                arr.DispayName == DispayName &&
-                arr.Icon == Icon &&
-                arr.AnalysizeFlag == AnalysizeFlag &&
-                arr.Children.Count == Children.Count) {
+            if (other.Name == Name &&
+                other.DispayName == DispayName &&
+                other.Icon == Icon &&
+                other.AnalysizeFlag == AnalysizeFlag &&
+                other.Children.Count == Children.Count) {
                 ret = true;
-                for (int i = 0; i < arr.Children.Count; i++) {
+                for (int i = 0; i < other.Children.Count; i++) {
                     // == here compares references, not this Equals, so equal-looking but separate
                     // child nodes fail the match.
-                    if (arr.Children[i] == Children[i]) {
-                        if (i == (arr.Children.Count - 1)) {
+                    if (other.Children[i] == Children[i]) {
+                        if (i == (other.Children.Count - 1)) {
                             ret = true;
                             continue;
                         }
