@@ -565,7 +565,7 @@ namespace OBDATEC.Info
             T = (float)(a * a + 1.41421356 * a + 1.0);
             C = -1 * (2 * a * a - 2) / T;
             a1 = (float)((a * a + 1 - 1.41421356 * a) / T);
-            a0 = (float)(1 / T);
+            a0 = 1 / T;
             for (i = 0; i <= N; i++)
             {
                 Dest[i] = Sour[i];
