@@ -260,20 +260,20 @@ namespace OBDATEC
                     40).Replace('\0', ' ').Trim();
                 int iPos = 40;
 
-                string[] pPath = str.Split('-');
-                if (pPath[0] != "IXREMEX")
+                string[] headerFields = str.Split('-');
+                if (headerFields[0] != "IXREMEX")
                 {
                     return false;
                 }
 
-                if (pPath[1] != "IET")
+                if (headerFields[1] != "IET")
                 {
                     return false;
                 }
 
                 _instrumentIndex = App.FileProject.Equepment.FindIndex(item => item.Equals("IXREMEX-IET(C)"));
-                int.Parse(pPath[2].First().ToString());
-                int iVersion = Convert.ToInt32(pPath[2].Replace(".", ""));
+                int.Parse(headerFields[2].First().ToString());
+                int iVersion = Convert.ToInt32(headerFields[2].Replace(".", ""));
                 //读入数据长度
                 ParaPos.ProInfoPos = BitConverter.ToInt32(buffer, iPos);
                 iPos += 4;
@@ -1104,18 +1104,18 @@ namespace OBDATEC
                     40).Replace('\0', ' ').Trim();
                 iPos = 40;
 
-                string[] pPath = str.Split('-');
-                if (pPath[0] != "IXREMEX")
+                string[] headerFields = str.Split('-');
+                if (headerFields[0] != "IXREMEX")
                 {
                     return false;
                 }
 
-                if (pPath[1] != "IET")
+                if (headerFields[1] != "IET")
                 {
                     return false;
                 }
-                int.Parse(pPath[2].First().ToString());
-                int iVersion = Convert.ToInt32(pPath[2].Replace(".", ""));
+                int.Parse(headerFields[2].First().ToString());
+                int iVersion = Convert.ToInt32(headerFields[2].Replace(".", ""));
                 //读入数据长度
                 int iPropos = BitConverter.ToInt32(buffer, iPos);
                 iPos += 4;
