@@ -490,13 +490,13 @@ namespace OBDATEC
                             channel.SampleData = new List<float[]>();
                             for (int j = 0; j < channel.Hammers; j++)
                             {
-                                float[] floata = new float[samplePara.SampleLen];
+                                float[] samples = new float[samplePara.SampleLen];
                                 for (int k = 0; k < samplePara.SampleLen; k++)
                                 {
-                                    floata[k] = BitConverter.ToSingle(buffer, iPos);
+                                    samples[k] = BitConverter.ToSingle(buffer, iPos);
                                     iPos += 4;
                                 }
-                                channel.SampleData.Add(floata);
+                                channel.SampleData.Add(samples);
                             }
                             sampleData.ChannelDatas[channel.MarkLine, channel.MarkPoint] = channel;
                         }
