@@ -110,8 +110,7 @@ namespace OBDATEC {
             for (int i = 0; i < nodes.Count; i++) {
                 var node = nodes[i] as XmlElement;
                 // Throws if a node is not an element or has no children.
-                var nn = node.LastChild;
-                if (nn.Name == "DisplaySetting") {
+                if (node.LastChild.Name == "DisplaySetting") {
                     root = nodes[i] as XmlElement;
                     bFound = true;
                     break;

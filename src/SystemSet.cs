@@ -87,8 +87,7 @@ namespace OBDATEC {
             bool bFound = false;
             for (int i=0;i<nodes.Count;i++) {
                 var node = nodes[i] as XmlElement;
-                var nn = node.LastChild;
-                if (nn.Name == "SystemSetting") {
+                if (node.LastChild.Name == "SystemSetting") {
                     root = nodes[i] as XmlElement;
                     bFound = true;
                     break;
