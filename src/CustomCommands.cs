@@ -154,11 +154,11 @@ namespace OBDATEC
         {
             get { return _copywaveCommand; }
         }
-        //parsewave
-        private static RoutedUICommand _parsewaveCommand;
-        public static RoutedUICommand ParseWaveCommand
+        //pastewave
+        private static RoutedUICommand _pastewaveCommand;
+        public static RoutedUICommand PasteWaveCommand
         {
-            get { return _parsewaveCommand; }
+            get { return _pastewaveCommand; }
         }
         //moveup
         private static RoutedUICommand _moveUpCommand;
@@ -396,8 +396,8 @@ namespace OBDATEC
                 "CopyWave",
                 typeof(CustomCommands)
             );
-            //parseWave command
-            _parsewaveCommand = new RoutedUICommand(
+            //pasteWave command
+            _pastewaveCommand = new RoutedUICommand(
                 "ParseWave",
                 "ParseWave",
                 typeof(CustomCommands)

@@ -384,7 +384,7 @@ namespace OBDATEC
 
         /// <summary>
         /// CopyChanNo keeps the test point (line * Points + point) and CopyIndex its hammer;
-        /// ParseWave gives the current hammer that wave's processing.
+        /// PasteWave gives the current hammer that wave's processing.
         /// </summary>
         private void OnCopyWave(object sender, ExecutedRoutedEventArgs e)
         {
@@ -393,7 +393,7 @@ namespace OBDATEC
             bCopyWave = true;
         }
 
-        private void OnParseWave(object sender, ExecutedRoutedEventArgs e)
+        private void OnPasteWave(object sender, ExecutedRoutedEventArgs e)
         {
             int points = App.AppFile.projectInfo.Points;
             Data src = App.AppFile.operate[App.AppFile.CopyChanNo / points, App.AppFile.CopyChanNo % points].datas[App.AppFile.CopyIndex];
