@@ -70,7 +70,7 @@ namespace OBDATEC
         {
             // Clearing ItemsSource first drops the selection and raises SelectionChanged with
             // index -1, which OnSpeedInfo ignores.
-            myColorComBox.ItemsSource = null;
+            speedFileCombo.ItemsSource = null;
             IList<SpeedFileInfo> myList = new List<SpeedFileInfo>();
             for (int i = 0; i < listInfo.Count; i++)
             {
@@ -83,7 +83,7 @@ namespace OBDATEC
                 });
             }
 
-            myColorComBox.ItemsSource = myList;
+            speedFileCombo.ItemsSource = myList;
         }
 
         /// <summary>
@@ -642,7 +642,7 @@ namespace OBDATEC
         /// </summary>
         private void OnSpeedInfo(object sender, SelectionChangedEventArgs e)
         {
-            int index = myColorComBox.SelectedIndex;
+            int index = speedFileCombo.SelectedIndex;
             if (index < 0 || index >= App.FileProject.speedFiles.Count)
             {
                 return;
