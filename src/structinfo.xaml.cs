@@ -298,7 +298,7 @@ namespace OBDATEC
         /// Keeps Speed within 1..9999. Assigning Text inside the handler raises TextChanged again;
         /// the nested call sees an in-range value and returns.
         /// </summary>
-        private void TextBoxForText_TextChanged(object sender, TextChangedEventArgs e)
+        private void Speed_TextChanged(object sender, TextChangedEventArgs e)
         {
             TextBox textBox = (TextBox)sender;
 
@@ -346,7 +346,7 @@ namespace OBDATEC
         }
 
         /// <summary>
-        /// Same pattern as TextBoxForText_TextChanged with range 0..500000; "500001" becomes
+        /// Same pattern as Speed_TextChanged with range 0..500000; "500001" becomes
         /// "50000".
         /// </summary>
         private void FMax_TextChanged(object sender, TextChangedEventArgs e)
