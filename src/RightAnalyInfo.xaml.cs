@@ -18,25 +18,25 @@ namespace OBDATEC
             Level.ItemsSource = App.FileProject.Level;
             // No mode is set here, so the date text follows the default binding mode and update
             // trigger of the picker's Text property.
-            SetTextBinding2(testDay, DateTimePicker.TextProperty, App.AnalyApp.analyResult, "CheckDay");
-            SetTextBinding2(BuildTime, DateTimePicker.TextProperty, App.AnalyApp.analyResult, "BuildDay");
+            SetDefaultBinding(testDay, DateTimePicker.TextProperty, App.AnalyApp.analyResult, "CheckDay");
+            SetDefaultBinding(BuildTime, DateTimePicker.TextProperty, App.AnalyApp.analyResult, "BuildDay");
             // Two-way with PropertyChanged, so the point number reaches analyResult on every
             // keystroke, not only when focus leaves.
             SetTextBinding(crackNo, TextBox.TextProperty, App.AnalyApp.analyResult, "CheckNo");
             // The other fields follow the file GridStaff opens into App.AnalyApp (same objects,
             // refilled by each OpenFile).
-            SetTextBinding2(structureNo, TextBox.TextProperty, App.AnalyApp.analyResult, "StructureNo");
-            SetTextBinding2(checkRangeNo, TextBox.TextProperty, App.AnalyApp.analyResult, "CheckRangeNo");
-            SetTextBinding2(SampleParaThickness, TextBox.TextProperty, App.AnalyApp.analyResult, "SampleParaThickness");
-            SetTextBinding2(Speed, TextBox.TextProperty, App.AnalyApp.analyResult, "Speed");
-            SetTextBinding2(checkBase, ComboBox.SelectedIndexProperty, App.AnalyApp.analyResult, "CheckBase");
-            SetTextBinding2(equepment, ComboBox.SelectedIndexProperty, App.AnalyApp.analyResult, "InstrumentType");
-            SetTextBinding2(Level, ComboBox.SelectedIndexProperty, App.AnalyApp.analyResult, "GroutingLevel");
-            SetTextBinding2(X, TextBox.TextProperty, App.AnalyApp.projectInfo, "Lines");
-            SetTextBinding2(XStep, TextBox.TextProperty, App.AnalyApp.projectInfo, "LineDis");
-            SetTextBinding2(Y, TextBox.TextProperty, App.AnalyApp.projectInfo, "Points");
-            SetTextBinding2(YStep, TextBox.TextProperty, App.AnalyApp.projectInfo, "PointDis");
-            SetTextBinding2(testResult, TextBox.TextProperty, App.AnalyApp, "SuspiciousResult");
+            SetDefaultBinding(structureNo, TextBox.TextProperty, App.AnalyApp.analyResult, "StructureNo");
+            SetDefaultBinding(checkRangeNo, TextBox.TextProperty, App.AnalyApp.analyResult, "CheckRangeNo");
+            SetDefaultBinding(SampleParaThickness, TextBox.TextProperty, App.AnalyApp.analyResult, "SampleParaThickness");
+            SetDefaultBinding(Speed, TextBox.TextProperty, App.AnalyApp.analyResult, "Speed");
+            SetDefaultBinding(checkBase, ComboBox.SelectedIndexProperty, App.AnalyApp.analyResult, "CheckBase");
+            SetDefaultBinding(equepment, ComboBox.SelectedIndexProperty, App.AnalyApp.analyResult, "InstrumentType");
+            SetDefaultBinding(Level, ComboBox.SelectedIndexProperty, App.AnalyApp.analyResult, "GroutingLevel");
+            SetDefaultBinding(X, TextBox.TextProperty, App.AnalyApp.projectInfo, "Lines");
+            SetDefaultBinding(XStep, TextBox.TextProperty, App.AnalyApp.projectInfo, "LineDis");
+            SetDefaultBinding(Y, TextBox.TextProperty, App.AnalyApp.projectInfo, "Points");
+            SetDefaultBinding(YStep, TextBox.TextProperty, App.AnalyApp.projectInfo, "PointDis");
+            SetDefaultBinding(testResult, TextBox.TextProperty, App.AnalyApp, "SuspiciousResult");
             // Combination tools measure a surface layer, so the thickness label changes while the
             // bound field stays the same.
             txtThickness.Content = App.FileProject.softType == SoftType.Combination ? "表层厚度(mm)" : "测区厚度(mm)";
@@ -57,7 +57,7 @@ namespace OBDATEC
             BindingOperations.SetBinding(textBox, dependencyProperty, binding);
         }
 
-        private void SetTextBinding2(DependencyObject textBox, DependencyProperty dependencyProperty, object obj, string name)
+        private void SetDefaultBinding(DependencyObject textBox, DependencyProperty dependencyProperty, object obj, string name)
         {
             Binding binding = new Binding(name);
             binding.Source = obj;

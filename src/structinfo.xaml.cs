@@ -24,30 +24,30 @@ namespace OBDATEC
             InitializeComponent();
             // Binding Source is the analyResult instance present now. If App.AppFile.analyResult
             // is later replaced by another object, these pickers stay bound to the old one.
-            SetTextBinding2(this.testDay,
+            SetDefaultBinding(this.testDay,
                             Xceed.Wpf.Toolkit.DateTimePicker.TextProperty,
                             App.AppFile.analyResult,
                             "CheckDay");
-            SetTextBinding2(this.BuildTime,
+            SetDefaultBinding(this.BuildTime,
                             Xceed.Wpf.Toolkit.DateTimePicker.TextProperty,
                             App.AppFile.analyResult,
                             "BuildDay");
 
-            SetTextBinding2(txtProName, TextBox.TextProperty, App.AppFile.analyResult, "StrProName");
-            SetTextBinding2(txtItemName, TextBox.TextProperty, App.AppFile.analyResult, "ItemName");
-            SetTextBinding2(txtBuilder, TextBox.TextProperty, App.AppFile.analyResult, "Builder");
-            SetTextBinding2(txtCheckCompany, TextBox.TextProperty, App.AppFile.analyResult, "CheckCompany");
+            SetDefaultBinding(txtProName, TextBox.TextProperty, App.AppFile.analyResult, "StrProName");
+            SetDefaultBinding(txtItemName, TextBox.TextProperty, App.AppFile.analyResult, "ItemName");
+            SetDefaultBinding(txtBuilder, TextBox.TextProperty, App.AppFile.analyResult, "Builder");
+            SetDefaultBinding(txtCheckCompany, TextBox.TextProperty, App.AppFile.analyResult, "CheckCompany");
 
             CheckBase.ItemsSource = App.FileProject.CheckBase;
             Equepment.ItemsSource = App.FileProject.Equepment;
             Level.ItemsSource = App.FileProject.Level;
-            SetTextBinding2(CheckBase, ComboBox.SelectedIndexProperty, App.AppFile.analyResult, "CheckBase");
-            SetTextBinding2(Equepment, ComboBox.SelectedIndexProperty, App.AppFile.analyResult, "InstrumentType");
+            SetDefaultBinding(CheckBase, ComboBox.SelectedIndexProperty, App.AppFile.analyResult, "CheckBase");
+            SetDefaultBinding(Equepment, ComboBox.SelectedIndexProperty, App.AppFile.analyResult, "InstrumentType");
             // GetAnalyResult refreshes GroutingLevel and Compactness for the current point, so the
             // level SaveProInfo passes on is the one shown.
-            SetTextBinding2(Level, ComboBox.SelectedIndexProperty, App.AppFile.analyResult, "GroutingLevel");
-            SetTextBinding2(txtCompactness, TextBox.TextProperty, App.AppFile.analyResult, "Compactness");
-            SetTextBinding2(testResult, TextBox.TextProperty, App.AppFile, "SuspiciousResult");
+            SetDefaultBinding(Level, ComboBox.SelectedIndexProperty, App.AppFile.analyResult, "GroutingLevel");
+            SetDefaultBinding(txtCompactness, TextBox.TextProperty, App.AppFile.analyResult, "Compactness");
+            SetDefaultBinding(testResult, TextBox.TextProperty, App.AppFile, "SuspiciousResult");
             // Only the label changes here; the value still goes to SampleParaThickness in both
             // modes.
             txtThickness.Content = (App.FileProject.softType == SoftType.Combination) ? "表层厚度(mm)" : "测区厚度(mm)";
@@ -113,7 +113,7 @@ namespace OBDATEC
         /// Binds the given property of any dependency object to member name on obj, using that
         /// property's default binding mode.
         /// </summary>
-        private void SetTextBinding2(
+        private void SetDefaultBinding(
                 DependencyObject textBox,
                 DependencyProperty dependencyProperty,
                 object obj,
