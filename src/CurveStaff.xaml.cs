@@ -320,7 +320,7 @@ namespace OBDATEC
             // CurIndexWave and Hammers must be set before WaveDataSet and MainView, whose loops
             // and the AnalyView branch of SetView depend on them.
             CurIndexWave = App.AppFile.CurIndexWave;
-            Hammers = (int)App.AppFile.sampleData.ChannelDatas[App.AppFile.LastLine, App.AppFile.LastPoint].Hammers;
+            Hammers = App.AppFile.sampleData.ChannelDatas[App.AppFile.LastLine, App.AppFile.LastPoint].Hammers;
 
             // The panel keeps its own deep copy of the current cell's data. Later edits such as
             // cuts and moves go to App.AppFile.operate, not to this copy.
