@@ -362,16 +362,14 @@ namespace OBDATEC
             {
                 for (int i = 0; i < App.AppFile.projectInfo.Lines; i++)
                 {
-                    string strTemp = "X:" + (i + 1).ToString() + "/" + App.AppFile.projectInfo.Lines.ToString();
-                    App.FileProject.LinesStr.Add(strTemp);
+                    App.FileProject.LinesStr.Add("X:" + (i + 1).ToString() + "/" + App.AppFile.projectInfo.Lines.ToString());
                 }
             }
             else
             {
                 for (int i = 0; i < App.AppFile.projectInfo.Points; i++)
                 {
-                    string strTemp = "Y:" + (i + 1).ToString() + "/" + App.AppFile.projectInfo.Points.ToString();
-                    App.FileProject.LinesStr.Add(strTemp);
+                    App.FileProject.LinesStr.Add("Y:" + (i + 1).ToString() + "/" + App.AppFile.projectInfo.Points.ToString());
                 }
             }
 
@@ -384,8 +382,7 @@ namespace OBDATEC
             (Application.Current.MainWindow as MainWindow).myMainView.Info.SetProInfo();
             {
                 // The channel label is 1-based. Example: Direction 0 with LastLine 2 gives "X3".
-                string str = App.AppFile.Direction == 0 ? string.Format("X{0}", App.AppFile.LastLine + 1) : string.Format("Y{0}", App.AppFile.LastPoint + 1);
-                App.AppFile.analyResult.ChannelNo = str;
+                App.AppFile.analyResult.ChannelNo = App.AppFile.Direction == 0 ? string.Format("X{0}", App.AppFile.LastLine + 1) : string.Format("Y{0}", App.AppFile.LastPoint + 1);
             }
         }
 
