@@ -78,8 +78,7 @@ namespace OBDATEC
             {
                 // Flag cleared so the command-line file opens only on the first load.
                 App.IsArgsOpenFile = false;
-                MainWindow bar = Application.Current.MainWindow as MainWindow;
-                bar.OpenFileByClickDocument();
+                (Application.Current.MainWindow as MainWindow).OpenFileByClickDocument();
             }
             else
                 InitialTreeNode(App.FileProject.FileDocumentPath, App.FileProject.FilePath, App.FileProject.IsFileAnalyse);
