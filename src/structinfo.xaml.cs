@@ -631,8 +631,7 @@ namespace OBDATEC
 
         private void ReadSpeed(object sender, RoutedEventArgs e)
         {
-            MainWindow mainWnd = System.Windows.Application.Current.MainWindow as MainWindow;
-            mainWnd.ReadSpeed();
+            (System.Windows.Application.Current.MainWindow as MainWindow).ReadSpeed();
         }
 
         /// <summary>
