@@ -388,12 +388,12 @@ namespace OBDATEC
 
         public void UpdateReslut()
         {
-            int iTmmp = 0;
+            int profileIndex = 0;
             for (int i = 0; i < App.AppFile.projectInfo.Lines; i++)
             {
                 for (int j = 0; j < App.AppFile.projectInfo.Points; j++)
                 {
-                    // Walks the grid row by row and keeps only cells on ShowLine, so iTmmp counts
+                    // Walks the grid row by row and keeps only cells on ShowLine, so profileIndex counts
                     // along the profile. For Direction 0 that is Points cells and for Direction 1
                     // it is Lines cells, which matches the length SetResult gives fThinkness.
                     if (App.AppFile.Direction == 0 && i == App.AppFile.ShowLine)
@@ -403,26 +403,26 @@ namespace OBDATEC
                         // the profile.
                         if (App.AppFile.operate[i, j] == null)
                         {
-                            ThickResult.fThinkness[iTmmp] = -1;
+                            ThickResult.fThinkness[profileIndex] = -1;
                         }
                         else
                         {
-                            ThickResult.fThinkness[iTmmp] = App.AppFile.operate[i, j].datas[App.AppFile.operate[i, j].CurIndex].Thickness;
+                            ThickResult.fThinkness[profileIndex] = App.AppFile.operate[i, j].datas[App.AppFile.operate[i, j].CurIndex].Thickness;
                         }
-                        iTmmp++;
+                        profileIndex++;
 
                     }
                     else if (App.AppFile.Direction == 1 && j == App.AppFile.ShowLine)
                     {
                         if (App.AppFile.operate[i, j] == null)
                         {
-                            ThickResult.fThinkness[iTmmp] = -1;
+                            ThickResult.fThinkness[profileIndex] = -1;
                         }
                         else
                         {
-                            ThickResult.fThinkness[iTmmp] = App.AppFile.operate[i, j].datas[App.AppFile.operate[i, j].CurIndex].Thickness;
+                            ThickResult.fThinkness[profileIndex] = App.AppFile.operate[i, j].datas[App.AppFile.operate[i, j].CurIndex].Thickness;
                         }
-                        iTmmp++;
+                        profileIndex++;
                     }
                 }
             }
