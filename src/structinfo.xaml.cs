@@ -255,21 +255,21 @@ namespace OBDATEC
         private void OnChangedBuildDay(object sender,
             RoutedPropertyChangedEventArgs<object> e)
         {
-            string[] str1 = BuildTime.Value.ToString().Split(' ');
+            string[] dateParts = BuildTime.Value.ToString().Split(' ');
             // Split never returns null or an empty array, so this check always passes.
-            if (str1 != null && str1.Length != 0)
+            if (dateParts != null && dateParts.Length != 0)
             {
-                App.AppFile.analyResult.BuildDay = str1[0].Replace("/", "-");
+                App.AppFile.analyResult.BuildDay = dateParts[0].Replace("/", "-");
             }
         }
 
         private void OnChangedDay(object sender,
             RoutedPropertyChangedEventArgs<object> e)
         {
-            string[] str1 = testDay.Value.ToString().Split(' ');
-            if (str1 != null && str1.Length != 0)
+            string[] dateParts = testDay.Value.ToString().Split(' ');
+            if (dateParts != null && dateParts.Length != 0)
             {
-                App.AppFile.analyResult.CheckDay = str1[0].Replace("/", "-");
+                App.AppFile.analyResult.CheckDay = dateParts[0].Replace("/", "-");
             }
         }
 
