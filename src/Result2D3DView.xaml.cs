@@ -314,10 +314,10 @@ namespace OBDATEC
         //cmbcolortype的选择事件：对色谱的类型进行选择
         private void Cmbcolortype_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            ComboBoxItem ftype = (ComboBoxItem)(cmbcolortype.SelectedItem);
+            ComboBoxItem colorItem = (ComboBoxItem)(cmbcolortype.SelectedItem);
             // Matching is on the item text, so each case label must equal a ComboBoxItem Content
             // exactly. An unmatched name keeps the previous palette but still redraws.
-            switch (ftype.Content.ToString())
+            switch (colorItem.Content.ToString())
             {
                 case "Autumn":
                     App.FileProject.Colortype = cm.Autumn();
