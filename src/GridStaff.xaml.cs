@@ -17,7 +17,7 @@ namespace OBDATEC
         //传入速度值
         List<float> speedList = new List<float>();
 
-        private int fileCount = new int();
+        private int checkedCount = new int();
         private bool allCheck = new bool();
 
         public GridStaff()
@@ -67,7 +67,7 @@ namespace OBDATEC
                     }
                     // GetNumber ticks every row, so the ticked count starts equal to the list size
                     // and the header shows fully ticked.
-                    fileCount = fileInfoList.Count();
+                    checkedCount = fileInfoList.Count();
                     ShowView();
                     CheckBoxStatus();
                 }
@@ -111,12 +111,12 @@ namespace OBDATEC
         /// </summary>
         private void CheckBoxStatus()
         {
-            if (fileCount == fileInfoList.Count)
+            if (checkedCount == fileInfoList.Count)
             {
                 AllCheck.IsChecked = true;
                 allCheck = true;
             }
-            else if (fileCount > 0)
+            else if (checkedCount > 0)
             {
                 AllCheck.IsChecked = null;
                 allCheck = false;
@@ -132,12 +132,12 @@ namespace OBDATEC
         {
             // Recounts every row rather than adding or subtracting one, so the count cannot drift
             // from the ticks.
-            fileCount = 0;
+            checkedCount = 0;
             for (int i = 0; i < fileInfoList.Count(); i++)
             {
                 if (fileInfoList[i].CheckData)
                 {
-                    fileCount++;
+                    checkedCount++;
                 }
             }
             CheckBoxStatus();
@@ -149,12 +149,12 @@ namespace OBDATEC
             if (AllCheck.IsChecked == true)
             {
                 allCheck = true;
-                fileCount = fileInfoList.Count();
+                checkedCount = fileInfoList.Count();
             }
             else
             {
                 allCheck = false;
-                fileCount = 0;
+                checkedCount = 0;
             }
             // Detached and reattached so each row's checkbox rereads CheckData after the loop
             // below.
