@@ -377,7 +377,7 @@ namespace OBDATEC.Draw
                     backBufferGraphics.DrawString(_SpectrumUnit, font, brush, rf);
 
                     //横坐标
-                    float f4BigStick = (float)(WaveRect.Width / 10.0f);
+                    float f4BigStick = WaveRect.Width / 10.0f;
                     float f4SmallStick = f4BigStick / 5;
                     float f4BigStickNum = App.AppFile.analyResult.SpectrumExpend / 10;
                     string stringText = string.Empty;
@@ -476,7 +476,7 @@ namespace OBDATEC.Draw
                         System.Drawing.Pen tpen = new System.Drawing.Pen(System.Drawing.Color.Red);
                         // This is the inverse of the click mapping, placing the cursor back at its
                         // bin's X position.
-                        float xPos = (float)(MouseIndex * WaveRect.Width / DataLen + WaveRect.X);
+                        float xPos = MouseIndex * WaveRect.Width / DataLen + WaveRect.X;
                         backBufferGraphics.DrawLine(pen, new System.Drawing.PointF(xPos, WaveRect.Y), new System.Drawing.PointF(xPos, WaveRect.Y + WaveRect.Height));
                     }
                     //绘制右上角信息小框
@@ -637,7 +637,7 @@ namespace OBDATEC.Draw
                     if (MouseIndex != -1)
                     {
                         System.Drawing.Pen tpen = new System.Drawing.Pen(System.Drawing.Color.Red);
-                        float xPos = (float)(MouseIndex * WaveRect.Width / DataLen + WaveRect.X);
+                        float xPos = MouseIndex * WaveRect.Width / DataLen + WaveRect.X;
                         backBufferGraphics.DrawLine(CursorPen, new System.Drawing.PointF(xPos, WaveRect.Y), new System.Drawing.PointF(xPos, WaveRect.Y + WaveRect.Height));
                     }
                     backBufferGraphics.Flush();
@@ -735,7 +735,7 @@ namespace OBDATEC.Draw
             backBufferGraphics.DrawString(_SpectrumUnit, font, br, rf);
 
             //横坐标
-            float f4BigStick = (float)(WaveRect.Width / 10.0f);
+            float f4BigStick = WaveRect.Width / 10.0f;
             float f4SmallStick = f4BigStick / 5;
             float f4BigStickNum = _SpectrumMaxX / 10.0f;
             string stringText = string.Empty;

@@ -354,7 +354,7 @@ namespace OBDATEC.Draw
                             {
                                 backBufferGraphics.DrawLine(myPen1, new PointF(tempPos, WaveRect.Bottom),
                                     new PointF(tempPos, WaveRect.Bottom + count));
-                                ymaxStr = string.Format("-{0:D}", (int)index / 5 * stepTime / m_ndividedby);
+                                ymaxStr = string.Format("-{0:D}", index / 5 * stepTime / m_ndividedby);
                                 sizeMarkStr = backBufferGraphics.MeasureString(ymaxStr, font);
                                 rTemp = new RectangleF(tempPos - sizeMarkStr.Width / 2, WaveRect.Bottom + count,
                                     sizeMarkStr.Width, sizeMarkStr.Height);
@@ -385,7 +385,7 @@ namespace OBDATEC.Draw
                             {
                                 backBufferGraphics.DrawLine(myPen1, new PointF(tempPos, WaveRect.Bottom),
                                     new System.Drawing.PointF(tempPos, WaveRect.Bottom + count));
-                                var temp = (int)index / 5 * stepTime;
+                                var temp = index / 5 * stepTime;
                                 // Labels are integers in us, so dividing by 1000 or 1000000 for ms
                                 // or s truncates any fraction. The labels left of zero divide the same.
                                 if (iUnit == 1)
