@@ -63,7 +63,7 @@ namespace OBDATEC.Draw
 
         public float fABSMax;
         private float fMax;
-        public float fCurTime;
+        public float fCurAmplitude;
 
         private float fLeftMouse = -1f; //当前选中的
 
@@ -433,7 +433,7 @@ namespace OBDATEC.Draw
                     ymaxStr = string.Format("t:{0:F1}us", analyT);
                     var rMsg = new RectangleF(WaveRect.Left, WaveRect.Top - XWordHeight, WaveRect.Width / 3, XWordHeight);
                     backBufferGraphics.DrawString(ymaxStr, font, myBrush1, rMsg);
-                    ymaxStr = string.Format("A:{0:F2}", fCurTime);
+                    ymaxStr = string.Format("A:{0:F2}", fCurAmplitude);
                     rMsg = new RectangleF(rMsg.Right, WaveRect.Top - XWordHeight, WaveRect.Width / 3, XWordHeight);
                     backBufferGraphics.DrawString(ymaxStr, font, myBrush1, rMsg);
                     ymaxStr = string.Format("Max:{0:F2}", fABSMax);
@@ -556,7 +556,7 @@ namespace OBDATEC.Draw
                 // Hovering without a drag shows the sample under the pointer: its amplitude, and
                 // its time as index × Interval.
                 var i = (int)((point.X - rMsg.Left) / fXStep);
-                fCurTime = waveData[i];
+                fCurAmplitude = waveData[i];
                 fXMouse = (float)point.X;
                 analyT = (int)((point.X - rMsg.Left) / fXStep) * Interval;
                 IsReDraw = true;
@@ -1172,7 +1172,7 @@ namespace OBDATEC.Draw
                 text = string.Format("t:{0:F1}us", analyT);
                 var rMsg = new RectangleF(RectAxis.Left, RectAxis.Top - lineHeight, RectAxis.Width / 3, lineHeight);
                 backBufferGraphics.DrawString(text, font, br, rMsg);
-                text = string.Format("A:{0:F2}", fCurTime);
+                text = string.Format("A:{0:F2}", fCurAmplitude);
                 rMsg = new RectangleF(rMsg.Right, RectAxis.Top - lineHeight, RectAxis.Width / 3, lineHeight);
                 backBufferGraphics.DrawString(text, font, br, rMsg);
                 text = string.Format("Max:{0:F2}", fABSMax);
@@ -1186,7 +1186,7 @@ namespace OBDATEC.Draw
                 text = string.Format("t:{0:F1}us", analyT);
                 var rMsg = new RectangleF(RectAxis.Left, RectAxis.Top - lineHeight, RectAxis.Width / divid, lineHeight);
                 backBufferGraphics.DrawString(text, font, br, rMsg);
-                text = string.Format("A:{0:F2}", fCurTime);
+                text = string.Format("A:{0:F2}", fCurAmplitude);
                 rMsg = new RectangleF(rMsg.Right, RectAxis.Top - lineHeight, RectAxis.Width / divid, lineHeight);
                 backBufferGraphics.DrawString(text, font, br, rMsg);
                 text = string.Format("Max:{0:F2}", fABSMax);
