@@ -212,8 +212,8 @@ namespace OBDATEC.Draw
                     myPen1.Width = 0.5F;
                     var RectAxis = new RectangleF(0, 0, W - 10, H);
 
-                    var fScale = 13;
-                    var font = new System.Drawing.Font("微软雅黑", fScale);
+                    var fontSize = 13;
+                    var font = new System.Drawing.Font("微软雅黑", fontSize);
                     var str = strUnits[Integral];// "m/s²";
                     var size = backBufferGraphics.MeasureString(str, font);
                     var b = 5;
@@ -675,13 +675,13 @@ namespace OBDATEC.Draw
             // fYMax is the full-scale value: the larger absolute peak of the processed and the
             // original wave, so both fit when the original is overlaid.
             fABSMax = myAlgorithm.GetAbsMaxValue(waveData, DataLen);
-            var maxIndex = myAlgorithm.GetAbsMaxValue(waveData, DataLen);
-            float orgIndex = 0;
+            var waveMax = myAlgorithm.GetAbsMaxValue(waveData, DataLen);
+            float orgMax = 0;
             if (orgData != null && orgData.Length >= DataLen && App.FileProject.bOrgWave)
             {
-                orgIndex = myAlgorithm.GetAbsMaxValue(orgData, DataLen);
+                orgMax = myAlgorithm.GetAbsMaxValue(orgData, DataLen);
             }
-            fYMax = maxIndex > orgIndex ? maxIndex : orgIndex;
+            fYMax = waveMax > orgMax ? waveMax : orgMax;
             fMax = myAlgorithm.GetAbsMaxValue(waveData, DataLen);
             // A float.MaxValue result and anything near zero both fall back to 20. Every Y mapping
             // divides by fYMax, so it must never be zero.
