@@ -1109,12 +1109,12 @@ namespace OBDATEC.Draw
                     var orgPen = new Pen(Color.LightSlateGray, 0.5f);
                     // The original wave is read over DataLen samples, so it is overlaid only when
                     // orgData is at least as long as waveData.
-                    for (var sType = 1; sType < DataLen; sType++)
+                    for (var i = 1; i < DataLen; i++)
                     {
-                        var pt1 = new PointF(RectAxis.Left + fXStep * (sType - 1),
-                            RectAxis.Top + RectAxis.Height / 2 - fYStep * orgData[sType - 1] / fYMax * fExpend);
-                        var pt2 = new PointF(RectAxis.Left + fXStep * sType,
-                            RectAxis.Top + RectAxis.Height / 2 - fYStep * orgData[sType] / fYMax * fExpend);
+                        var pt1 = new PointF(RectAxis.Left + fXStep * (i - 1),
+                            RectAxis.Top + RectAxis.Height / 2 - fYStep * orgData[i - 1] / fYMax * fExpend);
+                        var pt2 = new PointF(RectAxis.Left + fXStep * i,
+                            RectAxis.Top + RectAxis.Height / 2 - fYStep * orgData[i] / fYMax * fExpend);
                         backBufferGraphics.DrawLine(orgPen, pt1, pt2);
                     }
                 }
@@ -1123,12 +1123,12 @@ namespace OBDATEC.Draw
                 var pt = new PointF(RectAxis.Left,
                     RectAxis.Top + RectAxis.Height / 2 - fYStep * waveData[0] / fYMax * fExpend);
                 pointFs.Add(pt);
-                for (var sType = 1; sType < DataLen; sType++)
+                for (var i = 1; i < DataLen; i++)
                 {
-                    var pt1 = new PointF(RectAxis.Left + fXStep * (sType - 1),
-                        RectAxis.Top + RectAxis.Height / 2 - fYStep * waveData[sType - 1] / fYMax * fExpend);
-                    var pt2 = new PointF(RectAxis.Left + fXStep * sType,
-                        RectAxis.Top + RectAxis.Height / 2 - fYStep * waveData[sType] / fYMax * fExpend);
+                    var pt1 = new PointF(RectAxis.Left + fXStep * (i - 1),
+                        RectAxis.Top + RectAxis.Height / 2 - fYStep * waveData[i - 1] / fYMax * fExpend);
+                    var pt2 = new PointF(RectAxis.Left + fXStep * i,
+                        RectAxis.Top + RectAxis.Height / 2 - fYStep * waveData[i] / fYMax * fExpend);
                     // Points are clamped to the plot rectangle so that amplified peaks stay inside
                     // the frame. FillWave relies on these clamped points.
                     if (pt1.Y < RectAxis.Top)
