@@ -514,17 +514,17 @@ namespace OBDATEC.Draw
             {
                 return;
             }
-            var rMsg = new Rect(WaveRect.Left, WaveRect.Top, WaveRect.Width, WaveRect.Height);
+            var rAxis = new Rect(WaveRect.Left, WaveRect.Top, WaveRect.Width, WaveRect.Height);
             var point = e.GetPosition(this);
-            if (rMsg.Contains(point) && PressType >= 0)
+            if (rAxis.Contains(point) && PressType >= 0)
             {
                 fXMouse = (float)point.X;
                 var frame = Application.Current.MainWindow as MainWindow;
                 if (PressType == 0)
                 {
                     fLeftMouse = (float)point.X;
-                    LeftCut = (int)((point.X - rMsg.Left) / fXStep);
-                    if (point.X - rMsg.Left < 0.00001f)
+                    LeftCut = (int)((point.X - rAxis.Left) / fXStep);
+                    if (point.X - rAxis.Left < 0.00001f)
                     {
                         LeftCut = -1;
                     }
@@ -534,8 +534,8 @@ namespace OBDATEC.Draw
                 {
                     fRightMouse = (float)point.X;
                     // Reaching the right edge sets RightCut to -1, meaning no right cut.
-                    RightCut = (int)((point.X - rMsg.Left) / fXStep);
-                    if (Math.Abs(point.X - rMsg.Right) < 0.00001f)
+                    RightCut = (int)((point.X - rAxis.Left) / fXStep);
+                    if (Math.Abs(point.X - rAxis.Right) < 0.00001f)
                     {
                         RightCut = -1;
                     }
@@ -551,18 +551,18 @@ namespace OBDATEC.Draw
 
                 IsReDraw = true;
             }
-            else if (rMsg.Contains(point) && PressType < 0)
+            else if (rAxis.Contains(point) && PressType < 0)
             {
                 // Hovering without a drag shows the sample under the pointer: its amplitude, and
                 // its time as index × Interval.
-                var i = (int)((point.X - rMsg.Left) / fXStep);
+                var i = (int)((point.X - rAxis.Left) / fXStep);
                 fCurAmplitude = waveData[i];
                 fXMouse = (float)point.X;
-                analyT = (int)((point.X - rMsg.Left) / fXStep) * Interval;
+                analyT = (int)((point.X - rAxis.Left) / fXStep) * Interval;
                 IsReDraw = true;
             }
             // Leaving the plot area always ends a marker drag.
-            if (!rMsg.Contains(point))
+            if (!rAxis.Contains(point))
             {
                 PressType = -1;
             }
@@ -928,21 +928,21 @@ namespace OBDATEC.Draw
                 var endptr = new PointF(RectAxis.Left - fScale, WaveRect.Top + offsetY + i * dis);
                 backBufferGraphics.DrawLine(pen, startptr, endptr);
                 text = string.Format("{0:F2}", fYMax - disStr * i);
-                var txtRect = backBufferGraphics.MeasureString(text, font);
+                var txtsize = backBufferGraphics.MeasureString(text, font);
                 float height = backBufferGraphics.MeasureString(text, font).Height;
-                var rect = new RectangleF(RectAxis.Left - count - txtRect.Width,
-                    WaveRect.Top + offsetY + i * dis - height / 2, txtRect.Width, height);
+                var rect = new RectangleF(RectAxis.Left - count - txtsize.Width,
+                    WaveRect.Top + offsetY + i * dis - height / 2, txtsize.Width, height);
                 // Labels near the ends are moved back inside the plot's vertical span so they are
                 // not clipped.
                 if (rect.Top < RectAxis.Top)
                 {
-                    rect = new RectangleF(RectAxis.Left - count - txtRect.Width, RectAxis.Top,
-                        txtRect.Width, height);
+                    rect = new RectangleF(RectAxis.Left - count - txtsize.Width, RectAxis.Top,
+                        txtsize.Width, height);
                 }
                 if (rect.Bottom > WaveRect.Bottom)
                 {
-                    rect = new RectangleF(RectAxis.Left - count - txtRect.Width, WaveRect.Bottom - height,
-                        txtRect.Width, height);
+                    rect = new RectangleF(RectAxis.Left - count - txtsize.Width, WaveRect.Bottom - height,
+                        txtsize.Width, height);
                 }
                 backBufferGraphics.DrawString(text, font, br, rect);
             }
