@@ -216,7 +216,7 @@ namespace OBDATEC.Draw
                     var font = new System.Drawing.Font("微软雅黑", fontSize);
                     var str = strUnits[Integral];// "m/s²";
                     var size = backBufferGraphics.MeasureString(str, font);
-                    var b = 5;
+                    var margin = 5;
                     var XWordHeight = size.Height;
                     var sizeMarkStr = backBufferGraphics.MeasureString(strMark, font);
                     var size2 = backBufferGraphics.MeasureString(strUnits[Integral], font);
@@ -226,14 +226,14 @@ namespace OBDATEC.Draw
                     sizeMarkStr = backBufferGraphics.MeasureString(ymaxStr, font);
 
                     unitRect = new RectangleF(1, 1, sizeWordMax.Width + 1, sizeWordMax.Height + 1);
-                    var axisRect = new RectangleF(unitRect.Right, RectAxis.Top + size.Height, sizeMarkStr.Width + b,
+                    var axisRect = new RectangleF(unitRect.Right, RectAxis.Top + size.Height, sizeMarkStr.Width + margin,
                         RectAxis.Height - XWordHeight);
                     var WaveRect = new RectangleF(axisRect.Right, RectAxis.Top + size.Height,
                         RectAxis.Width - unitRect.Width - axisRect.Width - 2,
-                        RectAxis.Height - b - XWordHeight * 2);
+                        RectAxis.Height - margin - XWordHeight * 2);
                     backBufferGraphics.DrawRectangle(myPen1, WaveRect.Left, WaveRect.Top, WaveRect.Width,
                         WaveRect.Height);
-                    var unit2Rect = new RectangleF(axisRect.Left, WaveRect.Bottom, WaveRect.Width, b + XWordHeight);
+                    var unit2Rect = new RectangleF(axisRect.Left, WaveRect.Bottom, WaveRect.Width, margin + XWordHeight);
 
                     var stringFormat = new StringFormat();
                     stringFormat.Alignment = StringAlignment.Center;
@@ -253,7 +253,7 @@ namespace OBDATEC.Draw
                     for (var i = 0; i <= count; i++)
                     {
                         var startptr = new PointF(axisRect.Right, WaveRect.Top + offsetY + i * dis);
-                        var endptr = new PointF(axisRect.Right - b, WaveRect.Top + offsetY + i * dis);
+                        var endptr = new PointF(axisRect.Right - margin, WaveRect.Top + offsetY + i * dis);
                         backBufferGraphics.DrawLine(myPen1, startptr, endptr);
                         ymaxStr = string.Format("{0:F2}", fYMax - disStr * i);
                         var yStrRect = new RectangleF(axisRect.Left, WaveRect.Top + offsetY + i * dis - XWordHeight / 2,
@@ -792,7 +792,7 @@ namespace OBDATEC.Draw
                     // Its initial value of -1 is out of range.
                     var str = strUnits[Integral]; // "m/s²";
                     var size = backBufferGraphics.MeasureString(str, font);
-                    var b = 5;
+                    var margin = 5;
                     var XWordHeight = size.Height;
 
                     var sizeMarkStr = backBufferGraphics.MeasureString(strMark, font);
@@ -817,10 +817,10 @@ namespace OBDATEC.Draw
                     // for two rows of time labels.
                     WaveRect = new RectangleF(axisRect.Right, RectAxis.Top + size3.Height,
                         RectAxis.Right - axisRect.Right - sizestr.Width,
-                        RectAxis.Height - b - XWordHeight * 2 - 10);
+                        RectAxis.Height - margin - XWordHeight * 2 - 10);
                     backBufferGraphics.DrawRectangle(myPen1, WaveRect.Left, WaveRect.Top, WaveRect.Width,
                         WaveRect.Height);
-                    var unit2Rect = new RectangleF(axisRect.Left, WaveRect.Bottom, WaveRect.Width, b + XWordHeight);
+                    var unit2Rect = new RectangleF(axisRect.Left, WaveRect.Bottom, WaveRect.Width, margin + XWordHeight);
                     backBufferGraphics.DrawRectangle(myPen, unitRect.Left, unitRect.Top, unitRect.Width,
                         unitRect.Height);
 
@@ -839,7 +839,7 @@ namespace OBDATEC.Draw
                         sizeWordMax.Height);
                     backBufferGraphics.DrawString(strUnits[Integral], font, myBrush1, markRect);
 
-                    DrawCoordinateAxis(backBufferGraphics, font, myBrush1, myPen, b, WaveRect);
+                    DrawCoordinateAxis(backBufferGraphics, font, myBrush1, myPen, margin, WaveRect);
                     DrawWave(backBufferGraphics, WaveRect);
                     DrawDisplayMsg(backBufferGraphics, font, myBrush1, myPen, WaveRect);
                     //绘制鼠标移动到的光标线;
