@@ -871,8 +871,8 @@ namespace OBDATEC.Draw
         /// </summary>
         private void FillWave(System.Drawing.Graphics backBufferGraphics, System.Drawing.RectangleF RectAxis, List<System.Drawing.PointF> pointFs, FillMode _EfillMode)
         {
-            List<int> inttt = new List<int>();
-            List<int> inttt1 = new List<int>();
+            List<int> firstIndex = new List<int>();
+            List<int> secondIndex = new List<int>();
             if (_EfillMode != FillMode.Nofill)
             {
                 int start = -1;
@@ -895,8 +895,8 @@ namespace OBDATEC.Draw
                             if (start != -1 && i == pointFs.Count - 1)
                             {
                                 end = i;
-                                inttt.Add(start);
-                                inttt.Add(end);
+                                firstIndex.Add(start);
+                                firstIndex.Add(end);
                             }
                         }
                         else
@@ -914,8 +914,8 @@ namespace OBDATEC.Draw
                                     end = i - 1;
                                 }
 
-                                inttt.Add(start);
-                                inttt.Add(end);
+                                firstIndex.Add(start);
+                                firstIndex.Add(end);
                                 start = -1;
                                 end = -1;
                             }
@@ -923,12 +923,12 @@ namespace OBDATEC.Draw
                     }
 
                     List<System.Drawing.PointF> arrayPoints = new List<System.Drawing.PointF>();
-                    for (int i = 0; i < inttt.Count / 2; i++)
+                    for (int i = 0; i < firstIndex.Count / 2; i++)
                     {
-                        for (int j = inttt[i * 2]; j <= inttt[i * 2 + 1]; j++)
+                        for (int j = firstIndex[i * 2]; j <= firstIndex[i * 2 + 1]; j++)
                         {
                             System.Drawing.PointF point = new System.Drawing.PointF();
-                            if (j == inttt[i * 2])
+                            if (j == firstIndex[i * 2])
                             {
                                 if (Math.Abs(pointFs[j].Y - (RectAxis.Y + RectAxis.Height / 2)) > 1e-6)
                                 {
@@ -955,7 +955,7 @@ namespace OBDATEC.Draw
                                 }
 
                             }
-                            else if (j == inttt[i * 2 + 1])
+                            else if (j == firstIndex[i * 2 + 1])
                             {
                                 // A run that ends at the last point is closed straight down to the
                                 // centre line at that point's X.
@@ -1020,8 +1020,8 @@ namespace OBDATEC.Draw
                             {
 
                                 end = i;
-                                inttt1.Add(start);
-                                inttt1.Add(end);
+                                secondIndex.Add(start);
+                                secondIndex.Add(end);
                             }
                         }
                         else
@@ -1037,20 +1037,20 @@ namespace OBDATEC.Draw
                                     end = i - 1;
                                 }
 
-                                inttt1.Add(start);
-                                inttt1.Add(end);
+                                secondIndex.Add(start);
+                                secondIndex.Add(end);
                                 start = -1;
                                 end = -1;
                             }
                         }
                     }
                     List<System.Drawing.PointF> arrayPoints = new List<System.Drawing.PointF>();
-                    for (int i = 0; i < inttt1.Count / 2; i++)
+                    for (int i = 0; i < secondIndex.Count / 2; i++)
                     {
-                        for (int j = inttt1[i * 2]; j <= inttt1[i * 2 + 1]; j++)
+                        for (int j = secondIndex[i * 2]; j <= secondIndex[i * 2 + 1]; j++)
                         {
                             System.Drawing.PointF point = new System.Drawing.PointF();
-                            if (j == inttt1[i * 2])
+                            if (j == secondIndex[i * 2])
                             {
                                 if (Math.Abs(pointFs[j].Y - (RectAxis.Y + RectAxis.Height / 2)) > 1e-6)
                                 {
@@ -1073,7 +1073,7 @@ namespace OBDATEC.Draw
                                 }
 
                             }
-                            else if (j == inttt1[i * 2 + 1])
+                            else if (j == secondIndex[i * 2 + 1])
                             {
                                 if (j == pointFs.Count - 1)
                                 {
