@@ -329,9 +329,9 @@ namespace OBDATEC.Draw
             // The GDI+ Bitmap shares the WPF back buffer memory and stride, so drawing lands
             // directly in the WriteableBitmap. The 24-bit format given here must match the
             // buffer's layout.
-            using (Bitmap myB2BitMap = new Bitmap(Width, Height, waveBitmap.BackBufferStride, System.Drawing.Imaging.PixelFormat.Format24bppRgb, waveBitmap.BackBuffer))
+            using (Bitmap myBitMap = new Bitmap(Width, Height, waveBitmap.BackBufferStride, System.Drawing.Imaging.PixelFormat.Format24bppRgb, waveBitmap.BackBuffer))
             {
-                using (System.Drawing.Graphics backBufferGraphics = System.Drawing.Graphics.FromImage(myB2BitMap))
+                using (System.Drawing.Graphics backBufferGraphics = System.Drawing.Graphics.FromImage(myBitMap))
                 {
                     backBufferGraphics.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
 
@@ -667,8 +667,8 @@ namespace OBDATEC.Draw
 
                 System.Drawing.Pen pen1;
                 // A WaveThin value of 0 selects the thin 0.5 px line; any other value uses 2 px.
-                float num = App.FileProject.DisplaySet.WaveThin == 0 ? 0.5f : 2;
-                pen1 = new System.Drawing.Pen(myAlgorithm.GetDrawColor(App.FileProject.DisplaySet.WaveClr), num);
+                float waveThick = App.FileProject.DisplaySet.WaveThin == 0 ? 0.5f : 2;
+                pen1 = new System.Drawing.Pen(myAlgorithm.GetDrawColor(App.FileProject.DisplaySet.WaveClr), waveThick);
 
                 for (int i = iInterval; i < DataLen;)
                 {
@@ -832,16 +832,16 @@ namespace OBDATEC.Draw
                 index -= 1;
             }
             
-            int spf = this.GetMaxSpectrumPoint();
+            int maxIndex = this.GetMaxSpectrumPoint();
             // A peak at bin 0 is reported as bin 1, so MaxF is never 0 Hz when the peak lies in
             // the DC bin; so is a spectrum with no bin above 0 (-1), never a negative MaxF.
-            if (spf <= 0)
-                spf = 1;
+            if (maxIndex <= 0)
+                maxIndex = 1;
             int sampleLen = App.AppFile.samplePara.SampleLen;
             float fFs = (1.0f / Interval) * 1000 * 1000;
             // Uses the same bin-to-frequency formula as the hover readout. Example: peak bin 10
             // with SampleLen 1024 and Interval 2 gives about 4883 Hz.
-            this.m_fFmax = spf * 1.0f / sampleLen * fFs;
+            this.m_fFmax = maxIndex * 1.0f / sampleLen * fFs;
             this.m_fF = index * 1.0f / sampleLen * fFs;
             this.m_fC = Speed;
         }
@@ -853,16 +853,16 @@ namespace OBDATEC.Draw
         private int GetMaxSpectrumPoint()
         {
             float maxValue = 0;
-            int sf = -1;
+            int maxIndex = -1;
             for (int i = 0; i < DataLen; i++)
             {
                 if (FAYData[i] > maxValue)
                 {
-                    sf = i;
+                    maxIndex = i;
                     maxValue = FAYData[i];
                 }
             }
-            return sf;
+            return maxIndex;
         }
         /// <summary>
         /// Fills the areas between the curve and the plot's horizontal centre line. Forwardfill
