@@ -591,8 +591,8 @@ namespace OBDATEC.Draw
                 // After normalising, the top of the scale is fixed at 1. Negative minima, which
                 // can come from spline overshoot, are clamped to 0.
                 fMax = 1;
-                float MinIndex = fMin / fMax;
-                fMin = MinIndex<0? 0 : MinIndex;
+                float minRatio = fMin / fMax;
+                fMin = minRatio<0? 0 : minRatio;
             }
             else
             {
@@ -672,9 +672,9 @@ namespace OBDATEC.Draw
                 {
                     if (app.operate[app.LastLine, i] != null)
                     {
-                        DataOperate dataOperate1 = app.operate[app.LastLine, i];
+                        DataOperate pointOperate = app.operate[app.LastLine, i];
                         float[] fx = null;
-                        GetSpectrumDatas(dataOperate1.datas[dataOperate1.CurIndex],
+                        GetSpectrumDatas(pointOperate.datas[pointOperate.CurIndex],
                             SpectrumLen, SpectrumExpend, Convert.ToInt32(app.analyResult.DisplayMaxthickness),
                            ref RowData, ref fx,app);
                         fSpectrumList.Add(fx);
@@ -694,9 +694,9 @@ namespace OBDATEC.Draw
                 {
                     if (app.operate[i, app.LastPoint] != null)
                     {
-                        DataOperate dataOperate1 = app.operate[i, app.LastPoint];
+                        DataOperate pointOperate = app.operate[i, app.LastPoint];
                         float[] fx = new float[SpectrumLen];
-                        GetSpectrumDatas(dataOperate1.datas[dataOperate1.CurIndex],
+                        GetSpectrumDatas(pointOperate.datas[pointOperate.CurIndex],
                             SpectrumLen, SpectrumExpend, Convert.ToInt32(app.analyResult.DisplayMaxthickness),
                            ref RowData, ref fx, app);
                         fSpectrumList.Add(fx);
