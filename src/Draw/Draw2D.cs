@@ -199,16 +199,14 @@ namespace OBDATEC.Draw
                    
 
                         // Here the X axis spans the first to the last value of GroutingXData.
-                        // distanceY holds the start and distanceX the end, which is the reverse of
-                        // the naming used in DrawWaves.
-                        float distanceX = data.GroutingXData[data.GroutingXData.Length-1];
-                        float distanceY = data.GroutingXData[0];
+                        float distanceEnd = data.GroutingXData[data.GroutingXData.Length-1];
+                        float distanceStart = data.GroutingXData[0];
 
-                        int iStartX = (int)distanceY;
+                        int iStartX = (int)distanceStart;
                         // Ticks fall on about eight intervals rounded down to a multiple of 5. For
                         // example, a span of 0..400 gives 50 and ticks at 0, 50, ..., 400. A span
                         // shorter than 40 keeps its step under 5, at least 1, so the loop ends.
-                        float fDetal = (distanceX - distanceY)/8;
+                        float fDetal = (distanceEnd - distanceStart)/8;
                         int iDetal = (int)fDetal;
                         iDetal = iDetal >= 5 ? iDetal - iDetal % 5 : Math.Max(iDetal, 1);
                         List<int> itemX = new List<int>();
@@ -217,16 +215,16 @@ namespace OBDATEC.Draw
                             itemX.Add(iStartX);
                             iStartX+= iDetal;
 
-                        }while(iStartX<=distanceX);
-                        float sizeX = bmpRect.Width / (distanceX-distanceY);
+                        }while(iStartX<=distanceEnd);
+                        float sizeX = bmpRect.Width / (distanceEnd-distanceStart);
                       
                         for (int iLines = 0; iLines < itemX.Count; iLines++)
                         {
-                            graphics.DrawLine(penL, new System.Drawing.PointF(bmpRect.Left + (itemX[iLines]- distanceY) * sizeX, bmpRect.Bottom), new System.Drawing.PointF(bmpRect.Left + (itemX[iLines] - distanceY) * sizeX, bmpRect.Top));
+                            graphics.DrawLine(penL, new System.Drawing.PointF(bmpRect.Left + (itemX[iLines]- distanceStart) * sizeX, bmpRect.Bottom), new System.Drawing.PointF(bmpRect.Left + (itemX[iLines] - distanceStart) * sizeX, bmpRect.Top));
                             str = "" + itemX[iLines].ToString() + "";
                             fSize = graphics.MeasureString(str, font);
                             
-                            rect = new System.Drawing.RectangleF(bmpRect.Left + (itemX[iLines] - distanceY) * sizeX- fSize.Width/2, bmpRect.Bottom, fSize.Width, fSize.Height);
+                            rect = new System.Drawing.RectangleF(bmpRect.Left + (itemX[iLines] - distanceStart) * sizeX- fSize.Width/2, bmpRect.Bottom, fSize.Width, fSize.Height);
                             graphics.DrawString(str, font, sbLine, rect);
                             
                         }
@@ -557,11 +555,11 @@ namespace OBDATEC.Draw
                     }
                     else
                     {
-                         float distanceX = data.GroutingXData[0];
-                        float distanceY = data.GroutingXData[data.GroutingXData.Length - 1];
+                         float distanceStart = data.GroutingXData[0];
+                        float distanceEnd = data.GroutingXData[data.GroutingXData.Length - 1];
 
-                        int iStartX = (int)distanceX;
-                        float fDetal = (distanceY - distanceX)/8;
+                        int iStartX = (int)distanceStart;
+                        float fDetal = (distanceEnd - distanceStart)/8;
                         int iDetal = (int)fDetal;
                         iDetal = iDetal >= 5 ? iDetal - iDetal % 5 : Math.Max(iDetal, 1);
                         List<int> itemX = new List<int>();
@@ -570,18 +568,18 @@ namespace OBDATEC.Draw
                             itemX.Add(iStartX);
                             iStartX += iDetal;
 
-                        } while (iStartX <= distanceY);
-                        float sizeX = bmpRect.Width / (distanceY - distanceX);
+                        } while (iStartX <= distanceEnd);
+                        float sizeX = bmpRect.Width / (distanceEnd - distanceStart);
                         // Pixels per mm and pixels per row are saved for the hit test in
                         // OnPreviewMouseLeftButtonDown.
                         fXStep = sizeX;
                         for (int iLines = 0; iLines < itemX.Count; iLines++)
                         {
-                            graphics.DrawLine(penL, new System.Drawing.PointF(bmpRect.Left + (itemX[iLines] - distanceX) * sizeX, bmpRect.Bottom), new System.Drawing.PointF(bmpRect.Left + (itemX[iLines] - distanceX) * sizeX, bmpRect.Top));
+                            graphics.DrawLine(penL, new System.Drawing.PointF(bmpRect.Left + (itemX[iLines] - distanceStart) * sizeX, bmpRect.Bottom), new System.Drawing.PointF(bmpRect.Left + (itemX[iLines] - distanceStart) * sizeX, bmpRect.Top));
                             str = "" + itemX[iLines].ToString() + "";
                             fSize = graphics.MeasureString(str, font);
 
-                            rect = new System.Drawing.RectangleF(bmpRect.Left + (itemX[iLines] - distanceX) * sizeX - fSize.Width / 2, bmpRect.Bottom, fSize.Width, fSize.Height);
+                            rect = new System.Drawing.RectangleF(bmpRect.Left + (itemX[iLines] - distanceStart) * sizeX - fSize.Width / 2, bmpRect.Bottom, fSize.Width, fSize.Height);
                             graphics.DrawString(str, font, sbLine, rect);
                           
                         }
