@@ -491,8 +491,8 @@ namespace OBDATEC.Draw
                             else
                             {
                                 // With fMax equal to fMin this scales against fMax alone, as _iC does.
-                                int count4 = data.fMax - data.fMin == 0 ? (int)((App.AppFile.analyResult.SampleParaThickness * 1.0f) / (data.fMax) * (App.FileProject.FieldmapLength - 1)) : (int)(((App.AppFile.analyResult.SampleParaThickness- data.fMin) * 1.0f) / (data.fMax - data.fMin) * (App.FileProject.FieldmapLength - 1));
-                                if (_iC < count4)
+                                int thicknessIndex = data.fMax - data.fMin == 0 ? (int)((App.AppFile.analyResult.SampleParaThickness * 1.0f) / (data.fMax) * (App.FileProject.FieldmapLength - 1)) : (int)(((App.AppFile.analyResult.SampleParaThickness- data.fMin) * 1.0f) / (data.fMax - data.fMin) * (App.FileProject.FieldmapLength - 1));
+                                if (_iC < thicknessIndex)
                                 {
                                     fAirCount += 1;
                                     System.Drawing.Color _color = System.Drawing.Color.FromArgb(App.FileProject.Colortype[_iC, 0], App.FileProject.Colortype[_iC, 1], App.FileProject.Colortype[_iC, 2], App.FileProject.Colortype[_iC, 3]);

@@ -199,8 +199,8 @@ namespace OBDATEC.Draw3D
 
             // Puts the sample thickness through the same Z-to-row mapping, so the comparison below
             // is against the thickness's colour row.
-            int index1 = zmin == zmax ? (int)Math.Round((double)((len * App.AppFile.analyResult.SampleParaThickness + (zmax - App.AppFile.analyResult.SampleParaThickness)) / zmax)) : (int)Math.Round((double)((len * (App.AppFile.analyResult.SampleParaThickness - zmin) + (zmax - App.AppFile.analyResult.SampleParaThickness)) / (zmax - zmin)));
-            if (index < index1)
+            int thicknessIndex = zmin == zmax ? (int)Math.Round((double)((len * App.AppFile.analyResult.SampleParaThickness + (zmax - App.AppFile.analyResult.SampleParaThickness)) / zmax)) : (int)Math.Round((double)((len * (App.AppFile.analyResult.SampleParaThickness - zmin) + (zmax - App.AppFile.analyResult.SampleParaThickness)) / (zmax - zmin)));
+            if (index < thicknessIndex)
             {
                 return Color.FromArgb(CMap[index - 1, 0], CMap[index - 1, 1], CMap[index - 1, 2], CMap[index - 1, 3]);
 
