@@ -158,7 +158,7 @@ namespace OBDATEC.Draw
             int bitMapWidth = (int)(_FactualWidth);
             int bitMapHeight = (int)(_FactualHeight);
             System.Drawing.Pen _gridPen = new System.Drawing.Pen(System.Drawing.Color.Black, 0.5f);
-            System.Drawing.SolidBrush my = new System.Drawing.SolidBrush(System.Drawing.Color.Black);
+            System.Drawing.SolidBrush textBrush = new System.Drawing.SolidBrush(System.Drawing.Color.Black);
 
 
             // The BackBuffer stays locked while GDI+ draws straight into its memory through the
@@ -175,12 +175,12 @@ namespace OBDATEC.Draw
 
                     //绘制刻度
                     System.Drawing.Font font = new System.Drawing.Font("微软雅黑", App.FileProject.fViewFontSize);
-                    string Max = data.drawLineView ? data.fMax.ToString("f1") : data.fMax.ToString("f2");
-                    System.Drawing.SizeF sizeF = g.MeasureString(Max, font);
+                    string strLabel = data.drawLineView ? data.fMax.ToString("f1") : data.fMax.ToString("f2");
+                    System.Drawing.SizeF sizeF = g.MeasureString(strLabel, font);
                     System.Drawing.RectangleF rectF = new System.Drawing.RectangleF(0, sizeF.Height, 20, bitMapHeight - sizeF.Height * 2);
                     // The labels are spread across 8 steps in grid mode and 5 in line mode. A
                     // FieldmapLength below 5 would make this 0 and throw at the modulo below.
-                    int ReduceRed = data.drawLineView ? App.FileProject.FieldmapLength / 5 : App.FileProject.FieldmapLength / 8;
+                    int labelStep = data.drawLineView ? App.FileProject.FieldmapLength / 5 : App.FileProject.FieldmapLength / 8;
                     for (int i = 0; i < App.FileProject.FieldmapLength; ++i)
                     {
                         // Each band is 1.8 times its step height so that it overlaps the next one,
@@ -198,26 +198,26 @@ namespace OBDATEC.Draw
                         g.FillRectangle(brush, rectF1);
                         brush.Dispose();
 
-                        if (i == 0 || (i + 1) % (ReduceRed) == 0)
+                        if (i == 0 || (i + 1) % (labelStep) == 0)
                         {
-                            int index = i == 0 ? 0 : (i + 1) / ReduceRed;
+                            int index = i == 0 ? 0 : (i + 1) / labelStep;
                             if (!data.drawLineView)
                             {
                                 // When fMax equals fMin, the labels are spaced from 0 up to fMax
                                 // so they do not all read the same value.
-                                float ab = data.fMax - data.fMin == 0 ? (index) * 1f * data.fMax / 8f :
+                                float labelValue = data.fMax - data.fMin == 0 ? (index) * 1f * data.fMax / 8f :
                                      (float)(data.fMin + (index) * 1f * (data.fMax - data.fMin) / 8);
-                                Max = ab.ToString("f2");
+                                strLabel = labelValue.ToString("f2");
                             }
                             else
                             {
-                                Max = (data.fMin + (float)(index) * 1f * (data.fMax - data.fMin) / 5).ToString("f1");
+                                strLabel = (data.fMin + (float)(index) * 1f * (data.fMax - data.fMin) / 5).ToString("f1");
                             }
-                            sizeF = g.MeasureString(Max, font);
+                            sizeF = g.MeasureString(strLabel, font);
                             System.Drawing.RectangleF rectFScreen = new System.Drawing.RectangleF(rectF.Right,
                                 rectF.Bottom - i * rectF.Height / App.FileProject.FieldmapLength - sizeF.Height / 2,
                                 sizeF.Width, sizeF.Height);
-                            g.DrawString(Max, font, my, rectFScreen);
+                            g.DrawString(strLabel, font, textBrush, rectFScreen);
                         }
                     }
 
@@ -233,7 +233,7 @@ namespace OBDATEC.Draw
 
             _waveBitmap.Unlock();
             _gridPen.Dispose();
-            my.Dispose();
+            textBrush.Dispose();
         }
     }
 }
