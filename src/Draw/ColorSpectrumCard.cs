@@ -206,7 +206,7 @@ namespace OBDATEC.Draw
                                 // When fMax equals fMin, the labels are spaced from 0 up to fMax
                                 // so they do not all read the same value.
                                 float labelValue = data.fMax - data.fMin == 0 ? (index) * 1f * data.fMax / 8f :
-                                     (float)(data.fMin + (index) * 1f * (data.fMax - data.fMin) / 8);
+                                     data.fMin + (index) * 1f * (data.fMax - data.fMin) / 8;
                                 strLabel = labelValue.ToString("f2");
                             }
                             else

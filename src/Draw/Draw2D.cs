@@ -268,7 +268,7 @@ namespace OBDATEC.Draw
                     // One scale label every FieldmapLength/8 entries (or /5 in line view), which
                     // matches the /8 and /5 used when computing the label values. iItem must be
                     // nonzero, so the palette needs at least 8 (or 5) entries.
-                    int iItem = data.drawLineView ? (int)App.FileProject.FieldmapLength / 5 : (int)App.FileProject.FieldmapLength / 8;
+                    int iItem = data.drawLineView ? App.FileProject.FieldmapLength / 5 : App.FileProject.FieldmapLength / 8;
                     for (int iColor = 0; iColor < App.FileProject.FieldmapLength; iColor++)
                     {
                         // Each band is about 1.8 band heights tall, so neighbouring bands overlap
@@ -284,7 +284,7 @@ namespace OBDATEC.Draw
                         {
                             // Index i counts scale labels 0..8 (or 0..5); the label value is
                             // linearly interpolated between fMin and fMax.
-                            int i = (int)(iColor == 0 ? 0 : (iColor + 1) / iItem);
+                            int i = iColor == 0 ? 0 : (iColor + 1) / iItem;
                             if (!data.drawLineView)
                             {
                                 float fPen = (data.fMax - data.fMin == 0) ? i * 1.0f * (data.fMax) / 8 : data.fMin + i * 1.0f * (data.fMax - data.fMin) / 8;
