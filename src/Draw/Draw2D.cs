@@ -116,7 +116,7 @@ namespace OBDATEC.Draw
                     // The layout depends on softType: type 0 keeps margins for the unit text on
                     // both sides, while other types keep the plot to 88% (or 80% when type is 1)
                     // of the width so the color scale fits on the right.
-                    System.Drawing.RectangleF bmpRect = (int)App.FileProject.softType == 0 ? (new System.Drawing.RectangleF(fSizeU.Width + dis, fSize.Height + fSizeU.Height, width1 - fSizeU.Width * 2 - fSize.Width, height1 - 2 * fSize.Height - fSizeU.Height-dis)) : (new System.Drawing.RectangleF(fSize.Width + dis, fSize.Height, MeasureImageWidth- fSize.Width - dis, height1 - 2 * fSize.Height - dis));
+                    System.Drawing.RectangleF bmpRect = App.FileProject.softType == SoftType.Grouting ? (new System.Drawing.RectangleF(fSizeU.Width + dis, fSize.Height + fSizeU.Height, width1 - fSizeU.Width * 2 - fSize.Width, height1 - 2 * fSize.Height - fSizeU.Height-dis)) : (new System.Drawing.RectangleF(fSize.Width + dis, fSize.Height, MeasureImageWidth- fSize.Width - dis, height1 - 2 * fSize.Height - dis));
                     ColorMap cm = new ColorMap();
                     int[,] _Cmap = cm.Jet();
                     // One source pixel per measurement point; DrawImage then stretches this small

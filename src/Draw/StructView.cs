@@ -228,7 +228,7 @@ namespace OBDATEC.Draw
                         g.DrawLine(dashPen, new PointF(WaveRect.Left + (i + 1) * fXStep, WaveRect.Bottom), new PointF(WaveRect.Left + (i + 1) * fXStep, WaveRect.Top - CoordinateHeight));          //竖型长虚线
                         // The current line is highlighted only in softType 0. Direction 0 means
                         // ShowLine counts vertical lines, and 1 means it counts horizontal rows.
-                        if (app.Direction == 0 && i == app.ShowLine && (int)App.FileProject.softType == 0)
+                        if (app.Direction == 0 && i == app.ShowLine && App.FileProject.softType == SoftType.Grouting)
                         {
                             g.DrawLine(lineRedPen, new PointF(WaveRect.Left + (i + 1) * fXStep, WaveRect.Bottom), new PointF(WaveRect.Left + (i + 1) * fXStep, WaveRect.Top - CoordinateHeight));          //当前线标记
                         }
@@ -278,7 +278,7 @@ namespace OBDATEC.Draw
                     for (int i = 0; i < Points; i++)
                     {
                         g.DrawLine(dashPen, new PointF(WaveRect.Left, WaveRect.Bottom - (i + 1) * fYStep), new PointF(WaveRect.Right + CoordinateHeight, WaveRect.Bottom - (i + 1) * fYStep));          //水平长虚线
-                        if (app.Direction == 1 && i == app.ShowLine && (int)App.FileProject.softType == 0)
+                        if (app.Direction == 1 && i == app.ShowLine && App.FileProject.softType == SoftType.Grouting)
                         {
                             g.DrawLine(lineRedPen, new PointF(WaveRect.Left, WaveRect.Bottom - (i + 1) * fYStep), new PointF(WaveRect.Right + CoordinateHeight, WaveRect.Bottom - (i + 1) * fYStep));          //当前线标记
                         }
@@ -450,7 +450,7 @@ namespace OBDATEC.Draw
             MainWindow mWindows = Application.Current.MainWindow as MainWindow;
             // The suspicious-point prompt is used for every softType except 0. softType 0 gets the
             // defect context menu further down instead.
-            if (MouseClick(e) && (int)App.FileProject.softType != 0)
+            if (MouseClick(e) && App.FileProject.softType != SoftType.Grouting)
             {
                 mWindows.myMainView.curveStaff.ChangeChecks(curLine, curPoint, false);
                 MessageBoxResult result = myMessageBox.Show("是否标注为可疑测点?", "询问", MessageBoxButton.YesNo);
@@ -484,7 +484,7 @@ namespace OBDATEC.Draw
             }
             // MouseClick is called again here. It recomputes the same curLine/curPoint from the
             // same event position.
-            if (MouseClick(e) && (int)App.FileProject.softType == 0)                      //注浆增加注浆管理
+            if (MouseClick(e) && App.FileProject.softType == SoftType.Grouting)                      //注浆增加注浆管理
             {
                 mWindows.myMainView.curveStaff.ChangeChecks(curLine, curPoint, false);
                 // A new menu is built on each right-click, so handlers never accumulate on a
