@@ -287,9 +287,9 @@ namespace OBDATEC.Draw
                             int i = iColor == 0 ? 0 : (iColor + 1) / iItem;
                             if (!data.drawLineView)
                             {
-                                float fPen = (data.fMax - data.fMin == 0) ? i * 1.0f * (data.fMax) / 8 : data.fMin + i * 1.0f * (data.fMax - data.fMin) / 8;
+                                float labelValue = (data.fMax - data.fMin == 0) ? i * 1.0f * (data.fMax) / 8 : data.fMin + i * 1.0f * (data.fMax - data.fMin) / 8;
  
-                                str = fPen.ToString("f2");
+                                str = labelValue.ToString("f2");
                             }
                             else
                             {
