@@ -682,7 +682,7 @@ namespace OBDATEC.WordOffice
         }
         #endregion 
 
-        #region APose 操作
+        #region Aspose 操作
 
         #region 页眉/页脚
 
