@@ -31,18 +31,18 @@ namespace OBDATEC.WordOffice
 
         public class ParaTable
         {
-            public ParaTable(string display, int curRow, int curCol, int rowWidth)
+            public ParaTable(string display, int curRow, int curCol, int cellWidth)
             {
                 Display = display;
                 CurRow = curRow;
                 CurCol = curCol;
-                RowWidth = rowWidth;
+                CellWidth = cellWidth;
             }
 
             public string Display { get; set; }
             public int CurRow { get; set; }
             public int CurCol { get; set; }
-            public int RowWidth { get; set; }
+            public int CellWidth { get; set; }
         }
         #region 成员变量
         private List<ParaTable> proParaTableList;
@@ -297,7 +297,7 @@ namespace OBDATEC.WordOffice
                     var paraTable = proParaTableList.Where(c => c.CurRow == i && c.CurCol == j).FirstOrDefault();
                     if (paraTable != null)
                     {
-                        SetCellFormat(cell, paraTable.RowWidth);
+                        SetCellFormat(cell, paraTable.CellWidth);
                         AddRunToParagraph(par, paraTable.Display, "宋体", 12, false, false);
                     }
                     else
@@ -342,7 +342,7 @@ namespace OBDATEC.WordOffice
                     var paraTable = testParaTableList.Where(c => c.CurRow == i && c.CurCol == j).FirstOrDefault();
                     if (paraTable != null)
                     {
-                        SetCellFormat(cell, paraTable.RowWidth);
+                        SetCellFormat(cell, paraTable.CellWidth);
                         AddRunToParagraph(par, paraTable.Display, "宋体", 12, false, false);
                     }
                     else
