@@ -547,12 +547,12 @@ namespace OBDATEC.WordOffice
             sectionList.Add(currentSection);
 
             // X方向距离厚度图
-            Paragraph allGraphTable = new Paragraph(doc);
-            Table allGraphTableInfo = new Table(doc);
+            Paragraph xGraphTitle = new Paragraph(doc);
+            Table xGraphTable = new Table(doc);
             if (XDistanceThickList.Count > 0)
             {
-                SetParaFormat(allGraphTable, alignment: ParagraphAlignment.Left);
-                AddRunToParagraph(allGraphTable, "X方向上距离厚度图", "宋体", 12, false, false);
+                SetParaFormat(xGraphTitle, alignment: ParagraphAlignment.Left);
+                AddRunToParagraph(xGraphTitle, "X方向上距离厚度图", "宋体", 12, false, false);
                 var graphTableCol = 5;
                 // Five graphs per row, rounding up. Example: 12 lines give 12/5+1 = 3 rows, and
                 // the last row pads 3 empty cells.
@@ -591,18 +591,18 @@ namespace OBDATEC.WordOffice
                         cell.ChildNodes.Add(par);
                         row.Cells.Add(cell);
                     }
-                    allGraphTableInfo.Rows.Add(row);
+                    xGraphTable.Rows.Add(row);
                 }
-                SetTableFormat(allGraphTableInfo, false);
+                SetTableFormat(xGraphTable, false);
             }
             
             // Y方向距离厚度图
-            Paragraph allGraphTable1 = new Paragraph(doc);
-            Table allGraphTableInfo1 = new Table(doc);
+            Paragraph yGraphTitle = new Paragraph(doc);
+            Table yGraphTable = new Table(doc);
             if (YDistanceThickList.Count > 0)
             {
-                SetParaFormat(allGraphTable1, alignment: ParagraphAlignment.Left);
-                AddRunToParagraph(allGraphTable1, "Y方向上距离厚度图", "宋体", 12, false, false);
+                SetParaFormat(yGraphTitle, alignment: ParagraphAlignment.Left);
+                AddRunToParagraph(yGraphTitle, "Y方向上距离厚度图", "宋体", 12, false, false);
                 var graphTableCol = 5;
                 int graphTableRow = YDistanceThickList.Count % graphTableCol == 0 ? YDistanceThickList.Count / graphTableCol : YDistanceThickList.Count / graphTableCol + 1;
                 for (int j = 0; j < graphTableRow; j++)
@@ -637,9 +637,9 @@ namespace OBDATEC.WordOffice
                         cell.ChildNodes.Add(par);
                         row.Cells.Add(cell);
                     }
-                    allGraphTableInfo1.Rows.Add(row);
+                    yGraphTable.Rows.Add(row);
                 }
-                SetTableFormat(allGraphTableInfo1, false);
+                SetTableFormat(yGraphTable, false);
             }
 
             // The appendix section is added only when at least one direction has graphs; with only
@@ -655,15 +655,15 @@ namespace OBDATEC.WordOffice
 
             if (XDistanceThickList.Count > 0)
             {
-                currentSection1.Body.Paragraphs.Add(allGraphTable);
-                currentSection1.Body.Paragraphs.Add(allGraphTableInfo);
+                currentSection1.Body.Paragraphs.Add(xGraphTitle);
+                currentSection1.Body.Paragraphs.Add(xGraphTable);
                 sectionList.Add(currentSection1);
             }
 
             if (XDistanceThickList.Count == 0 && YDistanceThickList.Count > 0)
             {
-                currentSection1.Body.Paragraphs.Add(allGraphTable1);
-                currentSection1.Body.Paragraphs.Add(allGraphTableInfo1);
+                currentSection1.Body.Paragraphs.Add(yGraphTitle);
+                currentSection1.Body.Paragraphs.Add(yGraphTable);
                 sectionList.Add(currentSection1);
             }
 
@@ -674,8 +674,8 @@ namespace OBDATEC.WordOffice
                 Section currentSection2 = builder.CurrentSection.Clone();
                 currentSection2.PageSetup.LineStartingNumber = 0;//重置WORD行数
                 currentSection2.PageSetup.HeaderDistance = 10;
-                currentSection2.Body.Paragraphs.Add(allGraphTable1);
-                currentSection2.Body.Paragraphs.Add(allGraphTableInfo1);
+                currentSection2.Body.Paragraphs.Add(yGraphTitle);
+                currentSection2.Body.Paragraphs.Add(yGraphTable);
                 sectionList.Add(currentSection2);
             }
             return sectionList;
