@@ -644,39 +644,39 @@ namespace OBDATEC.WordOffice
 
             // The appendix section is added only when at least one direction has graphs; with only
             // Y graphs the Y table goes into this section instead.
-            Section currentSection1 = builder.CurrentSection.Clone();
-            currentSection1.PageSetup.LineStartingNumber = 0;//重置WORD行数
-            currentSection1.PageSetup.HeaderDistance = 10;
+            Section appendixSection = builder.CurrentSection.Clone();
+            appendixSection.PageSetup.LineStartingNumber = 0;//重置WORD行数
+            appendixSection.PageSetup.HeaderDistance = 10;
 
             Paragraph graphExtra = new Paragraph(doc);
             SetParaFormat(graphExtra, alignment: ParagraphAlignment.Left);
             AddRunToParagraph(graphExtra, "附：距离厚度图", "宋体", 12, false, false);
-            currentSection1.Body.Paragraphs.Add(graphExtra);
+            appendixSection.Body.Paragraphs.Add(graphExtra);
 
             if (XDistanceThickList.Count > 0)
             {
-                currentSection1.Body.Paragraphs.Add(xGraphTitle);
-                currentSection1.Body.Paragraphs.Add(xGraphTable);
-                sectionList.Add(currentSection1);
+                appendixSection.Body.Paragraphs.Add(xGraphTitle);
+                appendixSection.Body.Paragraphs.Add(xGraphTable);
+                sectionList.Add(appendixSection);
             }
 
             if (XDistanceThickList.Count == 0 && YDistanceThickList.Count > 0)
             {
-                currentSection1.Body.Paragraphs.Add(yGraphTitle);
-                currentSection1.Body.Paragraphs.Add(yGraphTable);
-                sectionList.Add(currentSection1);
+                appendixSection.Body.Paragraphs.Add(yGraphTitle);
+                appendixSection.Body.Paragraphs.Add(yGraphTable);
+                sectionList.Add(appendixSection);
             }
 
             // When both directions exist, Y graphs get their own section, so they start on a fresh
             // page after the X graphs.
             if (XDistanceThickList.Count > 0 && YDistanceThickList.Count > 0)
             {
-                Section currentSection2 = builder.CurrentSection.Clone();
-                currentSection2.PageSetup.LineStartingNumber = 0;//重置WORD行数
-                currentSection2.PageSetup.HeaderDistance = 10;
-                currentSection2.Body.Paragraphs.Add(yGraphTitle);
-                currentSection2.Body.Paragraphs.Add(yGraphTable);
-                sectionList.Add(currentSection2);
+                Section yGraphSection = builder.CurrentSection.Clone();
+                yGraphSection.PageSetup.LineStartingNumber = 0;//重置WORD行数
+                yGraphSection.PageSetup.HeaderDistance = 10;
+                yGraphSection.Body.Paragraphs.Add(yGraphTitle);
+                yGraphSection.Body.Paragraphs.Add(yGraphTable);
+                sectionList.Add(yGraphSection);
             }
             return sectionList;
         }
