@@ -501,14 +501,14 @@ namespace OBDATEC.WordOffice
                 tableTestInfo.Rows.Add(row);
             }
 
-            var row1 = new Row(doc);
+            var conclusionRow = new Row(doc);
             // The conclusion row takes what is left of a 550 pt budget after the parameter rows
             // (20 pt each), the graph row (340 or 0) and the channel row (80 or 0). Example: 4
             // parameter rows, graphs and channel give 550-80-340-80 = 50 pt. With many rows the
             // value can reach zero or below, and HeightRule.Auto still lets the row grow to fit
             // its text.
             double resultTableHeight = 550 - testParaRowCount * 20 - graphTableHeight - channelTableHeight;
-            SetRowFormat(row1, resultTableHeight);
+            SetRowFormat(conclusionRow, resultTableHeight);
             for (int i = 0; i < 4; i++)
             {
                 var cell = new Cell(doc);
@@ -537,9 +537,9 @@ namespace OBDATEC.WordOffice
                     AddRunToParagraph(par, "", "宋体", 12, false, false);
                     cell.ChildNodes.Add(par);
                 }
-                row1.Cells.Add(cell);
+                conclusionRow.Cells.Add(cell);
             }
-            tableTestInfo.Rows.Add(row1);
+            tableTestInfo.Rows.Add(conclusionRow);
 
             SetTableFormat(tableTestInfo, false);
             currentSection.Body.Paragraphs.Add(tableTestInfo);
