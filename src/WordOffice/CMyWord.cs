@@ -165,9 +165,9 @@ namespace OBDATEC.WordOffice
                 arrTestValues = new string[App.PrintContentSetting.TestTableItems.Count];
                 TestValuesFromFile();
                 var curExportPages = ExportCurInfo();
-                curExportPages.ForEach((arr) =>
+                curExportPages.ForEach((section) =>
                 {
-                    doc.Sections.Add(arr);
+                    doc.Sections.Add(section);
                 });
             }
             // Section 0 is the empty section created with the document; the report sections are
@@ -192,9 +192,9 @@ namespace OBDATEC.WordOffice
                 arrTestValues = new string[App.PrintContentSetting.TestTableItems.Count];
                 TestValuesFromFile();
                 var curExportPages = ExportCurInfo();
-                curExportPages.ForEach((arr) =>
+                curExportPages.ForEach((section) =>
                 {
-                    doc.Sections.Add(arr);
+                    doc.Sections.Add(section);
                 });
             }
             doc.Sections.RemoveAt(0);
@@ -236,9 +236,9 @@ namespace OBDATEC.WordOffice
                 arrTestValues = new string[App.PrintContentSetting.TestTableItems.Count];
                 TestValuesFromFile();
                 var curExportPages = ExportCurInfo();
-                curExportPages.ForEach((arr) =>
+                curExportPages.ForEach((section) =>
                 {
-                    doc.Sections.Add(arr);
+                    doc.Sections.Add(section);
                 });
             }
             doc.Sections.RemoveAt(0);
