@@ -1212,15 +1212,15 @@ namespace OBDATEC.WordOffice
             graphTableList = new List<WriteableBitmap>();
             if (App.PrintContentSetting.GraphTableItems[0].IsChecked)
             {
-                WriteableBitmap curWriteableBitmap = null;
+                WriteableBitmap structBitmap = null;
                 var UCStructView = new StructView();
                 UCStructView.SetAnalyModel(App.ExportApp);
-                UCStructView.ExportAnalyseWave(ref curWriteableBitmap, graphWidth, 300, App.ExportApp, 1);
-                graphTableList.Add(curWriteableBitmap);
+                UCStructView.ExportAnalyseWave(ref structBitmap, graphWidth, 300, App.ExportApp, 1);
+                graphTableList.Add(structBitmap);
             }
             if (App.PrintContentSetting.GraphTableItems[1].IsChecked)
             {
-                WriteableBitmap curWriteableBitmap1 = null;
+                WriteableBitmap chromatogramBitmap = null;
                 var cData = new ChromatogramData();
                 var UCThingView = new Draw2D();
                 if (App.FileProject.softType != SoftType.Grouting)
@@ -1233,8 +1233,8 @@ namespace OBDATEC.WordOffice
                     cData.SetGroutingModel(App.ExportApp);
                     UCThingView.data = cData;
                 }
-                UCThingView.ExportAnalyseWave(ref curWriteableBitmap1, graphWidth, 300, 1);
-                graphTableList.Add(curWriteableBitmap1);
+                UCThingView.ExportAnalyseWave(ref chromatogramBitmap, graphWidth, 300, 1);
+                graphTableList.Add(chromatogramBitmap);
             }
 
             // GraphTableItems is laid out as [structure, chromatogram, channel (Grouting only), X
@@ -1275,12 +1275,12 @@ namespace OBDATEC.WordOffice
                         thickCount++;
                     }
 
-                    WriteableBitmap curWriteableBitmap2 = null;
+                    WriteableBitmap distanceBitmap = null;
                     UCGLDistanceView.title = "测线X" + (i + 1);
                     UCGLDistanceView.CaculateFM();
-                    UCGLDistanceView.ExportAnalyseWave(ref curWriteableBitmap2, addGraphWidth, 320);
+                    UCGLDistanceView.ExportAnalyseWave(ref distanceBitmap, addGraphWidth, 320);
 
-                    XDistanceThickList.Add(curWriteableBitmap2);
+                    XDistanceThickList.Add(distanceBitmap);
                 }
             }
             tempOffset += 1;
@@ -1302,12 +1302,12 @@ namespace OBDATEC.WordOffice
                             UCGLDistanceView.fThinkness[thickCount] = App.ExportApp.operate[j, i].datas[App.ExportApp.operate[j, i].CurIndex].Thickness;
                         thickCount++;
                     }
-                    WriteableBitmap curWriteableBitmap2 = null;
+                    WriteableBitmap distanceBitmap = null;
                     UCGLDistanceView.title = "测线Y" + (i + 1);
                     UCGLDistanceView.CaculateFM();
-                    UCGLDistanceView.ExportAnalyseWave(ref curWriteableBitmap2, addGraphWidth,320);
+                    UCGLDistanceView.ExportAnalyseWave(ref distanceBitmap, addGraphWidth,320);
                     
-                    YDistanceThickList.Add(curWriteableBitmap2);
+                    YDistanceThickList.Add(distanceBitmap);
                 }
             }
         }
