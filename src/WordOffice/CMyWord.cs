@@ -943,8 +943,7 @@ namespace OBDATEC.WordOffice
                 var rowf = builder.EndRow();
                 SetRowFormat(rowf, rowHeight);
             }
-            var tab = builder.EndTable();
-            return tab;
+            return builder.EndTable();
         }
         //获得表格中表格单元
         private Cell GetCell(Table table, int row, int col)
@@ -1356,10 +1355,8 @@ namespace OBDATEC.WordOffice
                 NodeCollection tableList = doc.GetChildNodes(NodeType.Table, true);
                 var tempTable = tableList[tableList.Count - 1] as Table;
                 builder.MoveToDocumentEnd();
-                var Wordtext = "";
-                Wordtext = "冲击回波检测报告";
                 var paragraph = new Paragraph(doc);
-                var paragraphrun = new Run(doc, Wordtext);
+                var paragraphrun = new Run(doc, "冲击回波检测报告");
                 paragraphrun.Font.Size = 14;
                 paragraphrun.Font.Name = "微软雅黑";
                 paragraphrun.Font.Bold = true;
