@@ -381,7 +381,7 @@ namespace OBDATEC.WordOffice
 
                     if (i == 0)
                     {
-                        var graphString = null as string;
+                        string graphString = null;
                         if (App.PrintContentSetting.GraphTableItems[0].IsChecked)
                         {
                             graphString = "测区示意图";
