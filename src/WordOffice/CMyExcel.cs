@@ -134,7 +134,7 @@ namespace OBDATEC.WordOffice
                 cell[row, 2 + k].PutValue(App.AppFile.operate[line, point].datas[k].Speed);
             row++;
             cell[row, 0].PutValue("采样间隔(μs)");
-            cell[row, 1].PutValue((float)App.AppFile.samplePara.Inteval);
+            cell[row, 1].PutValue(App.AppFile.samplePara.Inteval);
             row++;
             cell[row, 0].PutValue("是否积分");
             string integral = "未积分";
@@ -158,7 +158,7 @@ namespace OBDATEC.WordOffice
             for (int j = 0; j < App.AppFile.samplePara.SampleLen; j++)
             {
                 cell[row + j, 0].PutValue(j);
-                cell[row + j, 1].PutValue((float)(j * App.AppFile.samplePara.Inteval));
+                cell[row + j, 1].PutValue(j * App.AppFile.samplePara.Inteval);
                 // Each data set of the point gets its own column, starting at column 2, in the
                 // same layout as the filter rows above.
                 for (int k = 0; k < App.AppFile.operate[line, point].datas.Count; k++)
@@ -248,7 +248,7 @@ namespace OBDATEC.WordOffice
                         cell[row, 3].PutValue(App.AppFile.analyResult.Speed);
                         // Frequency and thickness come from the data set selected by CurIndex, not
                         // from every set of the point.
-                        cell[row, 4].PutValue((float)App.AppFile.operate[line, point].datas[App.AppFile.operate[line, point].CurIndex].fSpecturmValue);
+                        cell[row, 4].PutValue(App.AppFile.operate[line, point].datas[App.AppFile.operate[line, point].CurIndex].fSpecturmValue);
                         cell[row, 5].PutValue(App.AppFile.operate[line, point].datas[App.AppFile.operate[line, point].CurIndex].Thickness);
                         row++;
                     }
