@@ -76,7 +76,7 @@ namespace OBDATEC {
                     FlowDirection direction = (App.PrintPageInfo.NumberPosIndex == 2) ? FlowDirection.RightToLeft : FlowDirection.LeftToRight;
                     double fontsize = App.PrintPageInfo.PageNumHeight;
                     // pageNumber is zero-based, so the first page is passed as 1.
-                    FormattedText header = new FormattedText(GetPageNumberText(pageNumber+1),
+                    FormattedText pageNumText = new FormattedText(GetPageNumberText(pageNumber+1),
                                                              System.Globalization.CultureInfo.CurrentCulture,
                                                              direction,
                                                              new Typeface("SimSun"),
@@ -84,12 +84,12 @@ namespace OBDATEC {
 
                     double xposition = GetTextPosX(App.PrintPageInfo.NumberPosIndex, page);
                     if (App.PrintPageInfo.NumberPosIndex == 1) {
-                        xposition -= header.Width / 2;
+                        xposition -= pageNumText.Width / 2;
                     }
                     // The page number band is two font sizes tall; the footer line and text are
                     // pushed down by it.
                     dPageNumHeight = fontsize * 2;
-                    dc.DrawText(header, new Point(xposition, page.ContentBox.Bottom));
+                    dc.DrawText(pageNumText, new Point(xposition, page.ContentBox.Bottom));
                 }
             }
 
