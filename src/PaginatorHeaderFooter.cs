@@ -201,11 +201,11 @@ namespace OBDATEC {
 
         private string GetPageNumberText(int pagenumber) {
             // Both Arabic and Roman numbering add StartPageNum.
-            int nTmp = App.PrintPageInfo.StartPageNum + pagenumber;
+            int shownNumber = App.PrintPageInfo.StartPageNum + pagenumber;
             if (App.PrintPageInfo.PageNumType == 0) {
-                return nTmp.ToString();
+                return shownNumber.ToString();
             }
-            return ShareElement.DecToRoman(nTmp);
+            return ShareElement.DecToRoman(shownNumber);
         }
     }
 }
