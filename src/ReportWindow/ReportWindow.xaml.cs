@@ -54,7 +54,7 @@ namespace OBDATEC
                 return;
             }
             CustomWait.Start();
-            int num = 0;
+            int exportedCount = 0;
             for (int i = 0; i < ProjectMessage.Count; i++)
             {
                 // OutFileList is cleared so each export sees only the current file.
@@ -81,23 +81,23 @@ namespace OBDATEC
                 App.PrintContentSetting = new PrintContentSetting();
                 if (App.AppFile.IsFileAnalyse(ProjectMessage[i]))
                 {
-                    num++;
+                    exportedCount++;
                     App.FileProject.OutFileList.Add(ProjectMessage[i]);
                     // Strips directory and extension to build the report name, e.g.
                     // "D:\p\A1_IETH.dat" gives "A1_IETH"; a name without a dot makes LastIndexOf
                     // return -1 and Remove throw.
-                    string text = ProjectMessage[i].Remove(0, ProjectMessage[i].LastIndexOf('\\') + 1);
-                    text = text.Remove(text.LastIndexOf('.'));
+                    string reportName = ProjectMessage[i].Remove(0, ProjectMessage[i].LastIndexOf('\\') + 1);
+                    reportName = reportName.Remove(reportName.LastIndexOf('.'));
                     CMyWord cMyWord = new CMyWord();
                     // The timestamp has one-second resolution, so two files with the same base
                     // name exported in the same second produce the same path.
-                    string strpath = App.ReportModeFilePath + "\\" + text + "_" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".doc";
+                    string strpath = App.ReportModeFilePath + "\\" + reportName + "_" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".doc";
                     cMyWord.DoExportWord(strpath, ProjectMessage[i]);
                 }
             }
             // FAIL is printed when no listed file passed IsFileAnalyse, END when at least one
             // report was exported.
-            if (num == 0)
+            if (exportedCount == 0)
             {
                 CustomWait.Stop();
                 Console.WriteLine("FAIL");
